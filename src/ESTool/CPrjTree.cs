@@ -1413,8 +1413,7 @@ namespace ESTool
                                         devNode.BackColor = colNodeDefBk;
                                 }
                             }
-                            parentNode = Nodes[0];
-                            parentNode.Nodes.Remove(selNode);
+                            selNode.Remove();
                         }
                         bMustSave += 1;
                         bRes = true;
@@ -1620,15 +1619,17 @@ namespace ESTool
                 return;
 
             this.bMustSave++;
+            // A renamed project is recorded in the history and the layout files under its new name.
+            if (1 == this.GetNodeType(e.Node))
+                this.GetPrjProp().pszPrjName = e.Label;
             dp = this.GetDevProp(e.Node);
   
             if(dp == null)
                 return;
-            // Renaming a device moves its folder. For example "C:\Prj\Dev1" renamed to "Dev2":
-            // Root "C:\" plus Parent "Prj" gives "C:\Prj\Dev2". Parent contributes only its own
-            // name, not its full path.
+            // Renaming a device moves its folder to a sibling with the new name. For example
+            // "C:\Work\Prj\Dev1" renamed to "Dev2" gives "C:\Work\Prj\Dev2".
             oldDirInfo = new DirectoryInfo(dp.Kartoteka);
-            newName = string.Format("{0}{1}\\{2}", oldDirInfo.Root, oldDirInfo.Parent, e.Label);
+            newName = string.Format("{0}\\{1}", oldDirInfo.Parent.FullName, e.Label);
 
             try
             {
@@ -1764,6 +1765,55 @@ namespace ESTool
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Fits the six items to the selected node, which a right click has just made the node
+        /// under the cursor: 0 add (device, program or new file), 1 the second add (what it adds
+        /// is kept in iCfg2Action, 0 where it does not apply), 2 delete, 3 rename, 4 set as
+        /// default configuration, 5 open all schematics.
+        /// </summary>
+        private unsafe void context_BeforePopup(object sender, MenuPopupEventArgs e)
+        {
+            bool bVis1 = false, bEna1 = false, bVis2 = false, bEna2 = false;
+            string s1 = null;
+            string s2 = null;
+            int nType = this.GetNodeType(null);
+            DEV_PROP dp = this.GetDevProp(null);
+            CFG_PROP cp = this.GetCfgProp(null);
+
+            this.iCfg2Action = 0;
+            switch (nType)
+            {
+                case 1:
+                    bVis1 = bEna1 = true;
+                    s1 = mres.GetString("CPrjTree_MenuAddDevice");
+                    break;
+                case 2:
+                    this.CheckCfgState(dp.Sterownik, &bVis1, &bEna1, ref s1, &bVis2, &bEna2, ref s2);
+                    if (bVis2)
+                        this.iCfg2Action = (10 == dp.Sterownik) ? 3 : 2;
+                    break;
+                case 3:
+                    bVis1 = bEna1 = bVis2 = bEna2 = true;
+                    s1 = mres.GetString("CPrjTree_AddNewConfFile");
+                    s2 = mres.GetString("CPrjTree_AddExistingConfFile");
+                    this.iCfg2Action = 1;
+                    break;
+            }
+            contextMenu.Items[0].Visible = bVis1;
+            contextMenu.Items[0].Enabled = bEna1;
+            contextMenu.Items[0].Text = s1;
+            contextMenu.Items[1].Visible = bVis2;
+            contextMenu.Items[1].Enabled = bEna2;
+            contextMenu.Items[1].Text = s2;
+            // The project root is never deleted, so its Delete item is shown disabled.
+            contextMenu.Items[2].Visible = (nType > 0);
+            contextMenu.Items[2].Enabled = (nType > 1);
+            contextMenu.Items[3].Visible = (nType == 1 || nType == 2);
+            contextMenu.Items[4].Visible = (nType == 3);
+            contextMenu.Items[4].Enabled = (this.SelectedNode != this.activeCfg);
+            contextMenu.Items[5].Visible = (cp != null && cp.iCfgType == 1);
         }
 
         public void AddNode_Activate(
@@ -2898,7 +2948,7 @@ namespace ESTool
         }
 
         /// <summary>
-        /// Assumes a project is loaded. Nodes[0] on an empty tree throws.
+        /// Returns null when no project is loaded.
         /// </summary>
         public PRJ_PROP GetPrjProp()
         {
@@ -2907,6 +2957,8 @@ namespace ESTool
             cd = null;
 
             PRJ_PROP pRJ_PROP;
+            if (this.treeEmpty)
+                return null;
             treeNode = this.Nodes[0];
             cd = treeNode.Tag as NODE_PROP;
             if (cd == null)

@@ -35,8 +35,8 @@ namespace ESTool
 			pdc = TypeDescriptor.GetProperties(this);
 			pd = pdc.Find(propName, false);
 			basetype = pd.Attributes[typeof(ReadOnlyAttribute)];
-			fieldinfo = basetype.GetType().GetField ("isReadOnly", 
-				(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public));
+			// The attribute's one instance field holds the flag; its name differs between runtimes.
+			fieldinfo = basetype.GetType().GetFields (BindingFlags.NonPublic | BindingFlags.Instance)[0];
 			fieldinfo.SetValue(basetype, bValue);
 		}
 
@@ -57,8 +57,7 @@ namespace ESTool
 			pdc = TypeDescriptor.GetProperties(this);
 			pd = pdc.Find(propName, false);
 			basetype = pd.Attributes[typeof(ReadOnlyAttribute)];
-			fieldinfo = basetype.GetType().GetField ("isReadOnly", 
-				(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public));
+			fieldinfo = basetype.GetType().GetFields (BindingFlags.NonPublic | BindingFlags.Instance)[0];
 			obj = fieldinfo.GetValue(basetype);
 
 			return Convert.ToBoolean(obj);

@@ -277,6 +277,32 @@ namespace ESTool
                 MessageBox.Show(mres.GetString("DateTimeDlg_SetTimeErr"), mres.GetString("Form1_Err"), MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
+        /// <summary>
+        /// The inverse of what OnSetButton writes: twelve decimal digits, units first, of
+        /// seconds, minutes, hours, day, month and year in this century. With utc the digits are
+        /// UTC and the result local time. False on a digit above 9 or digits that make no date.
+        /// </summary>
+        public static bool ConvertPLCDateTime(byte[] buff, ref ValueType plcDateTime, bool utc)
+        {
+            int[] f = new int[6];
+            for (int i = 0; i < 6; i++)
+            {
+                if ((buff[2 * i] > 9) || (buff[2 * i + 1] > 9))
+                    return false;
+                f[i] = buff[2 * i] + 10 * buff[2 * i + 1];
+            }
+            try
+            {
+                DateTime d = new DateTime(2000 + f[5], f[4], f[3], f[2], f[1], f[0], utc ? DateTimeKind.Utc : DateTimeKind.Local);
+                plcDateTime = utc ? d.ToLocalTime() : d;
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return false;
+            }
+            return true;
+        }
+
         private void rbEnterTime_CheckedChanged(object sender, EventArgs e)
         {
             if (rbEnterTime.Checked)

@@ -420,6 +420,30 @@ namespace ESTool
 			}
 		}
 
+		/// <summary>
+		/// While editing, a click on a pin lead picks that pin: pozPin points at its record and the
+		/// next paint shows its number and name in the pin boxes, where typing changes them.
+		/// </summary>
+		private unsafe void picLib_MouseDown(object sender, MouseEventArgs e)
+		{
+			int wsk = 0;
+			if (this.edLib && this.my_lib.dlLib > 32 && this.my_lib.findPin(e.X, e.Y, this.poz, &wsk))
+			{
+				this.pozPin = wsk;
+				this.nrPin = "";
+				for (int i = 0; i < (int)this.my_lib.pLib[wsk + 2]; i++)
+				{
+					this.nrPin += Convert.ToChar(this.my_lib.pLib[wsk + 3 + i]).ToString();
+				}
+				this.namePin = "";
+				for (int j = 0; j < (int)this.my_lib.pLib[wsk + 7]; j++)
+				{
+					this.namePin += Convert.ToChar(this.my_lib.pLib[wsk + 8 + j]).ToString();
+				}
+				this.picLib.Invalidate();
+			}
+		}
+
 		private void listBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			this.Type = "";
@@ -467,9 +491,8 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// Writes to pozPin of this form, which none of the shown code sets, so the pin number goes
-		/// to offsets 2 to 6 relative to that value. The number is limited to 4 characters and the
-		/// name to 6.
+		/// Writes into the pin record at pozPin that picLib_MouseDown picked: the pin number goes
+		/// to offsets 2 to 6 of it. The number is limited to 4 characters and the name to 6.
 		/// </summary>
 		private void tNrPin_TextChanged(object sender, EventArgs e)
 		{

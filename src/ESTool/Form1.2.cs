@@ -692,7 +692,7 @@ namespace ESTool
 						case 9:
 							sch=c as Sch;
 							Rectangle pb=e.PageBounds;
-							DialogResult dr=sch.PrintSheet(e.Graphics, pb);
+							bool dr=sch.PrintSheet(e.Graphics, pb);
 							// The index advances only for sheet entries, which are the only kind
 							// the table is filled with.
 							this.currentPrintPageIndex++;

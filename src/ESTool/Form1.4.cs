@@ -10,7 +10,7 @@ using System.Xml;
 namespace ESTool
 {
 	public partial class Form1 : Form
-	{public delegate void AppendLogDelegate(string text);
+	{
 		/// <summary>
 		/// The bool result is marshaled as a one-byte value. This method always returns true; parse
 		/// errors surface as exceptions instead.
@@ -267,6 +267,96 @@ namespace ESTool
 
 			CloseAllOpenedDocuments();
 		}
+		/// <summary>
+		/// Starts the program: the UI language from the registry, the splash (closed by Form1_Shown)
+		/// and the main window with the first argument, a project file, or "".
+		/// </summary>
+		[STAThread]
+		public static void Main(string[] args)
+		{
+			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\ES\\ESTool");
+			string lang = (key == null) ? null : key.GetValue("UILanguage", "") as string;
+			if (!String.IsNullOrEmpty(lang))
+				System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(lang);
+			SplashScreen.SplashScreen.ShowSplashScreen();
+			Application.Run(new Form1((args.Length > 0) ? args[0] : ""));
+		}
+
+		public unsafe Form1(string cmdline)
+		{
+			System.Reflection.Assembly asm = typeof(Form1).Assembly;
+			Version v = asm.GetName().Version;
+
+			this.cmdline = cmdline;
+			mres = new ResourceManager("ESTool.Resource", asm);
+			recentPrjs = new RECENT_PRJS();
+			lai = new LAYOUT_ADDITIONAL_INFO();
+			verTable = new int[] { v.Major, v.Minor, v.Build, v.Revision };
+			tabFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
+			txtFileFont = new System.Drawing.Font("Microsoft Sans Serif", 9F);
+			txtFileFontFixed = new System.Drawing.Font("Courier New", 9F);
+			iconTrNone = DotIcon(System.Drawing.Color.Gray);
+			iconTrOK = DotIcon(System.Drawing.Color.LimeGreen);
+			iconTrBad = DotIcon(System.Drawing.Color.Red);
+			iconErr = new System.Drawing.Icon(asm.GetManifestResourceStream("nodeerr.ico"));
+			iconErrGray = new System.Drawing.Icon(asm.GetManifestResourceStream("nodeerr_gray.ico"));
+			iconWar = new System.Drawing.Icon(asm.GetManifestResourceStream("nodewar.ico"));
+			iconWarGray = new System.Drawing.Icon(asm.GetManifestResourceStream("nodewar_gray.ico"));
+			bitmapRecord = DotIcon(System.Drawing.Color.Red).ToBitmap();
+
+			InitializeComponent();
+
+			pt = new CPrjTree(mres);
+			pt.Dock = DockStyle.Fill;
+			pt.pNotify = new NotifyMethods(ReceiveAction);
+			dockControl1.Controls.Add(pt);
+			ListWatch = new Watch(mres);
+			ListWatch.Dock = DockStyle.Fill;
+			ListWatch.pNotify = new NotifyMethods(ReceiveAction);
+			panelInspector.Controls.Add(ListWatch);
+			rlv = new RecListView(mres);
+			rlv.Dock = DockStyle.Fill;
+			rlv.pNotify = new NotifyMethods(ReceiveAction);
+			panel2.Controls.Add(rlv);
+
+			sandDockManager1.ResolveDockControl += OnResolveDockControlEvent;
+			sandDockManager1.DockControlClosing += DockControlClosingEvent;
+			sandDockManager1.ActiveTabbedDocumentChanged += delegate { UpdatePlotUI(null != GetActivePlotFile()); };
+			this.Closing += Form1_ClosingEvent;
+
+			LoadRegistrySettings();
+			szUILanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\ES\\ESTool").GetValue("UILanguage", "") as string;
+			ApplyColorScheme(iCurrentRendererType);
+			CommStatusNotify((int)ESUtility.MsgType.WINMSG_COMM_INIT, null);
+
+			pc = (CPerfCounter*)Marshal.AllocHGlobal(sizeof(CPerfCounter));
+			*pc = new CPerfCounter();
+			Timer1 = new System.Windows.Forms.Timer(components);
+			Timer1.Interval = 1000;
+			Timer1.Tick += new EventHandler(Timer1Function);
+			Timer1.Enabled = true;
+		}
+
+		/// <summary>
+		/// A small round icon of one colour, for the link state in the status bar.
+		/// </summary>
+		private static System.Drawing.Icon DotIcon(System.Drawing.Color c)
+		{
+			System.Drawing.Bitmap b = new System.Drawing.Bitmap(16, 16);
+			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
+				g.FillEllipse(new System.Drawing.SolidBrush(c), 2, 2, 11, 11);
+			return System.Drawing.Icon.FromHandle(b.GetHicon());
+		}
+
+		/// <summary>
+		/// Releases the components of the window.
+		/// </summary>
+		private void fmf()
+		{
+			if (components != null)
+				components.Dispose();
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
@@ -291,9 +381,7 @@ namespace ESTool
 		/// This is static, so one instance is shared by every Form1.
 		/// </summary>
 		private static PrinterSettings ps = new PrinterSettings();
-		public delegate void Bring2FrontDelegate();
 		public delegate void CommStatusNotifyDelegate(int iType, object o);
-		public delegate void ProgressActionDelegate(int iType, object o);
 	}
 }
 namespace ESTool

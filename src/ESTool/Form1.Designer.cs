@@ -342,7 +342,10 @@ namespace ESTool
 					Module1.fbi(pc);
 				}
 			}
+			buttonCompilePrj.Enabled = menuCompile.Enabled = pt.HaveActiveCfg();
+			SendPrg.Enabled = buttonCompilePrj.Enabled && (Com != null);
 			ReloadModifiedDocuments();
+			CheckModifiedState();
 			Timer1.Interval = 1000;
 			Timer1.Enabled = true;
 		}
@@ -543,6 +546,8 @@ namespace ESTool
 						return true;
 					} 
 					else if (result == DialogResult.No) {
+						// The project's changes are dropped, and with them those made in the grid.
+						bPropertyGridChanged = false;
 						return true;
 					}  
 				}
@@ -894,6 +899,37 @@ namespace ESTool
 				{
 					return (rlv.DelRecordedSignal(p1 as _SRC_PROP));
 				} 
+				case 19: //get the network number into the boxed byte p1 (NetNoDlg)
+				{
+					pARE = new _ObjectWrapper();
+					if((null!=Com)&&(1==Com.DoAction(action, null, pARE)))
+					{
+						GCHandle h = GCHandle.Alloc(p1, GCHandleType.Pinned);
+						Marshal.WriteByte(h.AddrOfPinnedObject(), (byte)pARE.o);
+						h.Free();
+						return (true);
+					}
+				} break;
+				case 20: //set the network number
+				case 21: //read PLC memory (DateTimeDlg MEM_PARAMS)
+				case 22: //write PLC memory
+				{
+					if((null!=Com)&&(1==Com.DoAction(action, p1, null)))
+					{
+						return (true);
+					}
+				} break;
+				case 26: //go to a recorded signal's source: the Inspector with its row (yPos counts from 1) selected
+				{
+					_SRC_PROP sp = p1 as _SRC_PROP;
+					if((sp.yPos > 0) && (sp.yPos <= ListWatch.Items.Count))
+					{
+						dockControl5.Activate();
+						ListWatch.SelectedItems.Clear();
+						ListWatch.Items[sp.yPos - 1].Selected = true;
+						ListWatch.Items[sp.yPos - 1].EnsureVisible();
+					}
+				} break;
 				case (int)ESUtility.MsgType.WINMSG_EXEC_APPLY_LAYOUT: //apply layouts
 				case (int)ESUtility.MsgType.WINMSG_EXEC_APPLY_LAYOUT2: //apply layouts
 				{

@@ -197,6 +197,61 @@ namespace ESTool {
         }
 
         /// <summary>
+        /// Open a schematic with the new or the old component library, as bUseNewProc of the
+        /// program configuration owning node (else of the options) chooses; RECENT_SCH_DATA
+        /// restores the view the tab was closed with.
+        /// </summary>
+        public unsafe bool OpenSchFile(string filename, System.Guid guid, NODE_PROP node, RECENT_SCH_DATA data,
+            bool bCreateNewFile) {
+            Sch sch = null;
+            TD.SandDock.TabbedDocument tDoc = null;
+            CTRL_PROP cpRoot = null;
+            bool bNew = this.bUseNewProc;
+
+            try {
+                sch = new Sch(filename, bCreateNewFile, this.mres);
+                if (0 != sch.GetErrorValue()) {
+                    return false;
+                }
+                tDoc = new TD.SandDock.TabbedDocument(this.sandDockManager1, sch, APLib.GetShortFileName(filename));
+            } catch (System.Exception) {
+                return false;
+            }
+            if (null != node) {
+                this.pt.GetComponentsType(node.node, &bNew);
+            }
+            if (null != data) {
+                bNew = data.bNewComponents;
+            }
+            sch.InitializeCmpLibrary(bNew ? this.szNewLibFileName : this.szOldLibFileName);
+            sch.UsingNewComponents = bNew;
+            sch.pNotify = new NotifyMethods(ReceiveAction);
+            cpRoot = new CTRL_PROP();
+            cpRoot.filetype = FILETYPE.ES_FILETYPE_SCH;
+            cpRoot.filename = filename;
+            System.IntPtr pSZ = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(filename);
+            cpRoot.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+            sch.Tag = cpRoot;
+
+            tDoc.Font = this.tabFont;
+            tDoc.PersistState = true;
+            tDoc.Name = "Sch";
+
+            if (guid.CompareTo(System.Guid.Empty) != 0) {
+                tDoc.Guid = guid;
+            } else {
+                tDoc.Open();
+            }
+
+            if (data != null) {
+                sch.SheetXOffset = data.xOffset;
+                sch.SheetYOffset = data.yOffset;
+                sch.SheetZoom = data.zoom;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Open a ES12 Inputs File, X/Y
         /// </summary>
         public unsafe bool OpenES12InputsFile(string filename, System.Guid guid, RECENT_ES12INPUTS_DATA red,

@@ -115,8 +115,8 @@ namespace ESTool
             {
                 return;
             }
-            // The start button is disabled before connecting; ConnectDev does not re-enable it on
-            // its early returns.
+            // The start button is disabled before connecting; closing the link again (refused
+            // controller, failed setup) re-enables it through CommStatusNotify.
             StartComm.Enabled = false;
             ConnectDev(dlg.m_iDevType);
         }
@@ -184,6 +184,7 @@ namespace ESTool
                 // Message code 2 carries a text line to the form; the device name comes from
                 // DevTypeToString, so an unmapped type shows the localised "unknown" text.
                 ReceiveAction(2, string.Format(mres.GetString("Form1_DevPermitted1"), pszDevName), null);
+                this.DisconnectDev();
                 return;
             }
 
@@ -245,6 +246,58 @@ namespace ESTool
         private void OnDisconnectButton(Object sender, EventArgs e)
         {
             this.DisconnectDev();
+        }
+
+        /// <summary>
+        /// Shows the link state sent by Com: the connection icon, the controller's status texts
+        /// from the WINMSG_COMM_STATUS_CONNECT array { type, program name, program date, run state
+        /// 0 stop / 1 RAM / 2 flash, cycle ms, forced count }, and the connect buttons. Safe from
+        /// the polling thread; a message arriving after the link closed is dropped.
+        /// </summary>
+        public void CommStatusNotify(int iType, object o)
+        {
+            object[] st = o as object[];
+
+            if (this.InvokeRequired == true)
+            {
+                CommStatusNotifyDelegate d = new CommStatusNotifyDelegate(CommStatusNotify);
+                this.BeginInvoke(d, new Object[2] { iType, o });
+                return;
+            }
+            switch (iType)
+            {
+                case (int)ESUtility.MsgType.WINMSG_COMM_STATUS_CONNECT:
+                    if ((Com == null) || (st == null))
+                        break;
+                    this.trStatus.Icon = this.iconTrOK;
+                    systemName.Text = DevTypeToString((int)st[0]);
+                    currRunPrgName = st[1] as string;
+                    currRunDateTime = st[2] as ValueType;
+                    runprgName.Text = (currRunDateTime == null) ? currRunPrgName : string.Format("{0}  {1}", currRunPrgName, currRunDateTime);
+                    prgSource.Text = (new string[] { "STOP", "RAM", "FLASH" })[(int)st[3]];
+                    prgCycle.Text = string.Format("{0} ms", st[4]);
+                    forcedAmount.Text = Convert.ToString(st[5]);
+                    StartComm.Enabled = false;
+                    StopComm.Enabled = true;
+                    SendPrgFile.Enabled = true;
+                    break;
+                case (int)ESUtility.MsgType.WINMSG_COMM_STATUS_ERROR:
+                case (int)ESUtility.MsgType.WINMSG_COMM_STATUS_TYPEKOMBI:
+                case (int)ESUtility.MsgType.WINMSG_COMM_STATUS_UNDEFINED:
+                    if (Com == null)
+                        break;
+                    this.trStatus.Icon = this.iconTrBad;
+                    this.ClearStatusTexts();
+                    break;
+                case (int)ESUtility.MsgType.WINMSG_COMM_STATUS_DISCONNECT:
+                case (int)ESUtility.MsgType.WINMSG_COMM_INIT:
+                    this.trStatus.Icon = this.iconTrNone;
+                    this.ClearStatusTexts();
+                    StartComm.Enabled = true;
+                    StopComm.Enabled = false;
+                    SendPrgFile.Enabled = false;
+                    break;
+            }
         }
 
         private void ClearStatusTexts()
@@ -984,6 +1037,18 @@ namespace ESTool
             return nRet;
 		}
 
+        /// <summary>
+        /// Returns the active document's plot (a recorded plot or a live trend), or null.
+        /// </summary>
+        private RecordView GetActivePlotFile()
+        {
+            Control control = null;
+            int nType = GetActiveFileType(ref control);
+            if (nType == 3 || nType == 4)
+                return control as RecordView;
+            return null;
+        }
+
 		private void OpenProjCmd(Object sender, EventArgs e)
 		{            
             OpenFileDialog dlg = null;
@@ -996,6 +1061,9 @@ namespace ESTool
 			dlg.Title = mres.GetString("Form1_OpenPrj1");
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
+				// As for a recent project, cancelling a save question keeps the current project.
+				if (!SavePrjWithQuestion() || !SaveAllSchWithQuestion())
+					return;
 				// The current project is closed before opening, so a failed open leaves no project
 				// loaded.
 				this.pt.CloseProject();
@@ -1016,6 +1084,8 @@ namespace ESTool
         {
             PRJ_PROP pProp;
 
+            if (!SavePrjWithQuestion())
+                return;
             // The layout is saved under the old project name before it is closed.
             pProp = this.pt.GetPrjProp();
             if (pProp != null)
@@ -1030,6 +1100,8 @@ namespace ESTool
 
 		private void NewProjCmd(Object sender, EventArgs e)
 		{
+            if (!SavePrjWithQuestion())
+                return;
             this.pt.NewProject();
             this.propertyGrid1.SelectedObject = null;
             this.propTitle.Text = null;
@@ -1144,6 +1216,93 @@ namespace ESTool
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Sends the active configuration's compiled &lt;device&gt;.bin the way OnSendPrgFileButton
+        /// sends a chosen file.
+        /// </summary>
+        private void OnSendPrgButton(Object sender, EventArgs e)
+        {
+            RunActionDlg dlg = null;
+            string file;
+
+            if (Com != null)
+            {
+                file = string.Format("{0}\\{1}.bin", pt.GetActiveCfgDir(), pt.GetActiveCfgDevName());
+                if (this.CheckBinNameDate(file) != true)
+                    return;
+
+                if (1 == Com.DoAction(3, file, null))
+                {
+                    dlg = new RunActionDlg(Com.GetCT(), mres);
+                    if (dlg.ShowDialog() != DialogResult.Cancel)
+                    {
+                        switch (dlg.GetAction())
+                        {
+                            case 20:
+                                Com.DoAction(7, null, null);
+                                break;
+                            case 21:
+                                Com.DoAction(6, null, null);
+                                break;
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// False, with a message, when the file does not exist. When its name and date are those
+        /// of the program running in the PLC, the user decides whether it is sent again.
+        /// </summary>
+        private bool CheckBinNameDate(string file)
+        {
+            if (!File.Exists(file))
+            {
+                ReceiveAction(3, string.Format(mres.GetString("Form1_BinNotFound"), file), null);
+                return false;
+            }
+            if ((0 == String.Compare(Path.GetFileName(file), currRunPrgName, true)) && (currRunDateTime != null)
+                && ((DateTime)currRunDateTime == File.GetLastWriteTime(file)))
+            {
+                return (DialogResult.Yes == MessageBox.Show(string.Format(mres.GetString("Form1_SendPrgAgain"), currRunPrgName),
+                    "ESTool", MessageBoxButtons.YesNo, MessageBoxIcon.Question));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Compiles the schematics of the active Program configuration with the component library
+        /// it chooses. The previous outputs are replaced by the compiler's text files (items 3 to
+        /// 6) and the status bar shows the counts; bShowMsgs writes the compiler's messages to the
+        /// Messages pane.
+        /// </summary>
+        private void CompileActiveProj(bool bShowMsgs)
+        {
+            string[] outFiles;
+            ArrayList msgs = new ArrayList();
+            int eno, wno, i;
+
+            if (pt.GetActiveCfgType() != 1)
+            {
+                ReceiveAction(2, mres.GetString("Form1_NoActivePrgCfg"), null);
+                return;
+            }
+            pt.DelFilesExceptItemType(APLib.ES_ITEM_Protel98PCB);
+            outFiles = EsCompiler.Compile(pt.GetActiveCfgFiles(APLib.ES_ITEM_Protel98PCB), pt.GetActiveCfgDir(), pt.GetActiveCfgDevName(),
+                pt.GetActiveCfgNewProc() ? szNewLibFileName : szOldLibFileName, msgs, out eno, out wno);
+            for (i = 0; i < outFiles.Length; i++)
+            {
+                pt.AddFileAsCfgItem(i + 3, outFiles[i]);
+            }
+            if (bShowMsgs)
+            {
+                foreach (string s in msgs)
+                    ReceiveAction(2, s, null);
+            }
+            ReceiveAction(2, string.Format(mres.GetString("Form1_CompileResult"), pt.GetActiveCfgDevName(), eno, wno), null);
+            UpdateWarErrIcons(eno, wno, pt.GetActiveCfgDevName());
         }
 
         // The PrintPage event is raised for each page to be printed.

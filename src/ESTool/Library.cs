@@ -275,6 +275,36 @@ namespace ESTool
 		}
 
 		/// <summary>
+		/// Draws the length-prefixed pin text at poz with (x, y) as the start of its baseline, as
+		/// sheet.printText does on the sheet: bit 128 of str lays it out right to left and bit 1
+		/// turns it to read upwards.
+		/// </summary>
+		public void drawTextLib(Graphics pG, int poz, int x, int y, int str)
+		{
+			string text = "";
+			Font font = new Font("Arial", 8);
+			StringFormat strFormat = new StringFormat();
+			for (int i = 0; i < (int)this.pLib[poz]; i++)
+			{
+				text += Convert.ToChar(this.pLib[poz + 1 + i]).ToString();
+			}
+			if ((str & 128) != 0)
+			{
+				strFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
+			}
+			if ((str & 1) != 0)
+			{
+				pG.RotateTransform(270);
+				pG.DrawString(text, font, Brushes.Olive, -y, x - 12, strFormat);
+				pG.ResetTransform();
+			}
+			else
+			{
+				pG.DrawString(text, font, Brushes.Olive, x, y - 12, strFormat);
+			}
+		}
+
+		/// <summary>
 		/// Hit-tests the click against each pin line using the same geometry as drawCmpLib. It
 		/// writes the offset of the hit 16-byte pin record through wsk. It uses the typCmp left by
 		/// the last draw for the pin length.

@@ -549,6 +549,172 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
         head.name = recName;
     }
 
+    // otwarcie rejestracji: odczyt nagłówka i opisów (bHist) albo nowy plik z nagłówkiem "EST01"
+    [return: MarshalAs(UnmanagedType.U1)]
+    public bool Init(int len, [MarshalAs(UnmanagedType.U1)] bool bHist, string file)
+    {
+        int i, ver;
+        regLen = len;
+        m_bHist = bHist;
+        regFileName = file;
+        rStep = 1;
+        isok = 0;
+        error = 1;
+        head = new RgsHdr();
+        try
+        {
+            if (bHist)
+                fStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
+            else
+                fStream = new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.Read);
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+        if (bHist)
+        {
+            write = 0;
+            fRead = new BinaryReader(fStream, Encoding.GetEncoding(1250));
+            head.mark = TrimEndZeroes(new string(fRead.ReadChars(6)));
+            if (0 == String.Compare(head.mark, "EST01")) ver = 1;
+            else if (0 == String.Compare(head.mark, "RSDBG")) ver = 0;
+            else return false;
+            // "EST01" strings have a length prefix, the old "RSDBG" ones fixed widths padded with zeros.
+            Func<int, string> readStr = n => (ver == 1) ? fRead.ReadString() : TrimEndZeroes(new string(fRead.ReadChars(n)));
+            head.name = readStr(0x15);
+            head.anCnt = fRead.ReadUInt32();
+            head.dwCnt = fRead.ReadUInt32();
+            head.bTime = fRead.ReadInt32();
+            head.bMsec = fRead.ReadUInt16();
+            head.eTime = fRead.ReadInt32();
+            head.eMsec = fRead.ReadUInt16();
+            if ((long)head.anCnt + head.dwCnt > fStream.Length - fStream.Position) return false;
+            analogi = new RgsAnDesc[head.anCnt];
+            for (i = 0; i < analogi.Length; i++)
+            {
+                analogi[i] = new RgsAnDesc();
+                analogi[i].name = readStr(100);
+                analogi[i].saNr = fRead.ReadByte();
+                analogi[i].ognNr = fRead.ReadByte();
+                analogi[i].adr = readStr(11);
+                analogi[i].mul = fRead.ReadDouble();
+                analogi[i].shift = fRead.ReadDouble();
+                analogi[i].phUnit = readStr(10);
+            }
+            dwustany = new RgsDwDesc[head.dwCnt];
+            for (i = 0; i < dwustany.Length; i++)
+            {
+                dwustany[i] = new RgsDwDesc();
+                dwustany[i].name = readStr(100);
+                dwustany[i].saNr = fRead.ReadByte();
+                dwustany[i].ognNr = fRead.ReadByte();
+                dwustany[i].adr = readStr(11);
+            }
+            headSize = (int)fStream.Position;
+            this.start(analogi, head.anCnt, dwustany, head.dwCnt);
+        }
+        else
+        {
+            write = 1;
+            fWrite = new BinaryWriter(fStream, Encoding.GetEncoding(1250));
+            head.mark = "EST01";
+            head.name = Path.GetFileNameWithoutExtension(file);
+            analogi = new RgsAnDesc[0];
+            dwustany = new RgsDwDesc[0];
+            this.writeHead();
+        }
+        isok = 1;
+        error = 0;
+        return true;
+    }
+
+    // start z podanymi sygnałami: bufor kołowy i linie; przy zapisie nagłówek i katalog do pliku i zegar odświeżania
+    public void start(RgsAnDesc[] an, uint anCnt, RgsDwDesc[] dw, uint dwCnt)
+    {
+        int i, k;
+        TimeSpan t = DateTime.Now - new DateTime(1970, 1, 1);
+        Color[] cols = { Color.Yellow, Color.Lime, Color.Cyan, Color.Magenta, Color.Orange, Color.Red, Color.DodgerBlue, Color.Violet };
+
+        analogi = an;
+        dwustany = dw;
+        head.anCnt = anCnt;
+        head.dwCnt = dwCnt;
+        images = new SingleImg[regLen];
+        for (i = 0; i < regLen; i++)
+        {
+            images[i] = new SingleImg();
+            images[i].analogs = new floatV[anCnt];
+            for (k = 0; k < anCnt; k++)
+            {
+                images[i].analogs[k] = new floatV();
+                images[i].analogs[k].wiar = 32;
+            }
+            images[i].dwustans = new DigitalValue[dwCnt];
+            for (k = 0; k < dwCnt; k++)
+            {
+                images[i].dwustans[k] = new DigitalValue();
+                images[i].dwustans[k].wiar = 32;
+            }
+        }
+        lines = new LineCfg[anCnt + dwCnt];
+        for (i = 0; i < lines.Length; i++)
+        {
+            setColor((uint)i, cols[i % cols.Length].R, cols[i % cols.Length].G, cols[i % cols.Length].B);
+            setWidth((uint)i, 1);
+            setEnabled((uint)i, true);
+        }
+        pCount = 0;
+        beginIndex = 0;
+        minimum = 0;
+        maksimum = 1;
+        if (write == 0) return;
+
+        // Times are seconds and milliseconds of the local clock counted from 1970.
+        head.bTime = (long)t.TotalSeconds;
+        head.bMsec = (ushort)t.Milliseconds;
+        head.eTime = head.bTime;
+        head.eMsec = head.bMsec;
+        this.writeHead();
+        this.writeCat();
+        m_nRedrawNo = 0;
+        bLiveStarted = true;
+        redrawTimer.Start();
+    }
+
+    // dopisanie próbki z bieżącym czasem do bufora kołowego i do pliku
+    public void addData(floatV[] an, uint anCnt, DigitalValue[] dw, uint dwCnt)
+    {
+        int i, nr;
+        TimeSpan t = DateTime.Now - new DateTime(1970, 1, 1);
+
+        // Until the ring is full the samples follow each other; then each one replaces the oldest
+        // and the ring's start moves on by one.
+        if (pCount < regLen)
+            nr = pCount;
+        else
+        {
+            nr = beginIndex;
+            beginIndex = (beginIndex + 1) % regLen;
+        }
+        pCount++;
+        images[nr].sec = (long)t.TotalSeconds;
+        images[nr].msec = (ushort)t.Milliseconds;
+        for (i = 0; i < anCnt; i++)
+        {
+            images[nr].analogs[i].val = an[i].val;
+            images[nr].analogs[i].wiar = an[i].wiar;
+            // As in readToBuf, samples flagged with bit 3, 4 or 5 stay out of the min/max.
+            if ((an[i].wiar & ((1 << 3) | (1 << 4) | (1 << 5))) != 0)
+                continue;
+            if (an[i].val < minimum) minimum = an[i].val;
+            if (an[i].val > maksimum) maksimum = an[i].val;
+        }
+        for (i = 0; i < dwCnt; i++)
+            images[nr].dwustans[i].wiar = dw[i].wiar;
+        this.writeImg(nr);
+    }
+
 
 
     // read from regHour record data about begining 
@@ -843,6 +1009,135 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
     public void redraw()
     {
         this.Invalidate(true);
+    }
+
+    // czas próbki: sekundy od 1970 i milisekundy
+    public static string formatTime(long sec, ushort msec)
+    {
+        return new DateTime(1970, 1, 1).AddSeconds(sec).AddMilliseconds(msec).ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    // rysowanie wykresu w buforze: tło, skale z siatką, przebiegi, wskaźnik i opisy sygnałów z polami wyboru
+    public unsafe void drawTrends(System.Drawing.Graphics pDC)
+    {
+        int i, x, y, last, xWid;
+        double comp;
+        string jf = null, str;
+        floatV fv;
+        Color fg, col;
+        System.Drawing.Graphics g = BufferGraphics;
+        Font pFont = new System.Drawing.Font("Tahoma", 10, FontStyle.Regular, GraphicsUnit.Pixel);
+        Pen gridPen = new Pen(Color.Gray, 1);
+        StringFormat formR = new StringFormat();
+        StringFormat formC = new StringFormat();
+        formR.Alignment = StringAlignment.Far;
+        formC.Alignment = StringAlignment.Center;
+        gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+
+        if (white) fg = Color.Black; else fg = Color.White;
+        g.Clear(white ? Color.White : Color.Black);
+        ulx = 60; uly = 20; lrx = this.Width - 200; lry = this.Height - 20;
+        if (error != 0)
+            DrawError(g, regFileName);
+        else if (lrx - ulx > 20 && lry - uly > 20)
+        {
+            drawTimes(g, 5, 3);
+            g.DrawRectangle(new Pen(fg, 1), ulx, uly, lrx - ulx, lry - uly);
+            xWid = lrx - ulx;
+
+            // Samples held: the ones read in history mode (one per step), the ones added live.
+            if (m_bHist) maxP = (int)((endPacket - beginPacket + rStep - 1) / rStep); else maxP = getDataLen();
+            if (!m_bHist && lastProbe) pointerPos = maxP - 1;
+            if (pointerPos >= maxP) pointerPos = maxP - 1;
+            if (pointerPos < 0) pointerPos = 0;
+
+            // Y scale and horizontal grid
+            for (i = 0; i <= gridY; i++)
+            {
+                y = lry - i * (lry - uly) / gridY;
+                if (grid && i > 0 && i < gridY) g.DrawLine(gridPen, ulx, y, lrx, y);
+                g.DrawString(String.Format("{0:G5}", minY + i * (maxY - minY) / gridY), pFont, new SolidBrush(fg), ulx - 3, y - 6, formR);
+            }
+            // time scale and vertical grid: the time of the sample under each line
+            for (i = 0; i <= gridX; i++)
+            {
+                x = ulx + i * xWid / gridX;
+                if (grid && i > 0 && i < gridX) g.DrawLine(gridPen, x, uly, x, lry);
+                y = probeBegin + i * windowLen / gridX;
+                if (y < maxP) g.DrawString(formatTime(getImgSec(y), getImgMsec(y)).Substring(11), pFont, new SolidBrush(fg), x, lry + 3, formC);
+            }
+
+            // trends: window probeBegin .. probeBegin + windowLen spread over the plot width
+            int[] xBuf = new int[viewLen];
+            int[] yBuf = new int[viewLen];
+            sbyte[] dBuf = new sbyte[viewLen];
+            floatV[] anBuf = new floatV[maxP];
+            dwV[] dwBuf = new dwV[maxP];
+            for (i = probeBegin; i < probeBegin + windowLen; i++)
+                xBuf[i] = ulx + (i - probeBegin) * xWid / windowLen;
+            g.SetClip(new Rectangle(ulx, uly, xWid + 1, lry - uly + 1));
+            for (i = 0; i < head.anCnt + head.dwCnt; i++)
+            {
+                if (!getEnabled((uint)i)) continue;
+                if (i < head.anCnt)
+                {
+                    getDataBuf((uint)i, anBuf, maxP);
+                    drawAn(g, ulx, uly, lrx, lry, anBuf, maxP, minY, maxY, xBuf, yBuf, dBuf, getColor((uint)i), getLineStyle((uint)i), getWidth((uint)i), 1.0);
+                }
+                else
+                {
+                    getDataBuf((uint)i, dwBuf, maxP);
+                    drawDw(g, ulx, uly, lrx, lry, dwBuf, maxP, xBuf, yBuf, dBuf, getColor((uint)i), getLineStyle((uint)i), getWidth((uint)i), 1.0);
+                }
+            }
+            g.ResetClip();
+
+            // pointer with its time
+            if (maxP > 0 && pointerPos >= probeBegin && pointerPos < probeBegin + windowLen)
+            {
+                x = ulx + (pointerPos - probeBegin) * xWid / windowLen;
+                g.DrawLine(Pens.Red, x, uly, x, lry);
+                g.DrawString(formatTime(getImgSec(pointerPos), getImgMsec(pointerPos)), pFont, Brushes.Red, x + 2, uly + 2);
+            }
+
+            // the time range in view, for Export view
+            last = Math.Min(probeBegin + windowLen, maxP) - 1;
+            startTimeViewedSec = getImgSec(probeBegin);
+            startTimeViewedMSec = getImgMsec(probeBegin);
+            endTimeViewedSec = getImgSec(last);
+            endTimeViewedMSec = getImgMsec(last);
+
+            // descriptions at the right, each with the check box that shows or hides its trend
+            nDescRects = getSygCnt();
+            descRects = new Rectangle[nDescRects];
+            enRects = new Rectangle[nDescRects];
+            for (i = 0; i < nDescRects; i++)
+            {
+                descRects[i] = new Rectangle(lrx + 10, uly + i * 40, 180, 36);
+                enRects[i] = new Rectangle(lrx + 13, uly + i * 40 + 3, 16, 16);
+                g.DrawImage(getEnabled((uint)i) ? bmpGreenCheckbox : bmpWhiteCheckbox, enRects[i]);
+                if (i < head.anCnt)
+                {
+                    fv = getAnValue(pointerPos, (uint)i, &comp, ref jf);
+                    col = fg;
+                    str = "";
+                    if ((fv.wiar & (1 << 4)) != 0) { col = Color.Red; str = " B"; }
+                    else if ((fv.wiar & (1 << 5)) != 0) { col = Color.Blue; str = " ?"; }
+                    else if ((fv.wiar & (1 << 2)) != 0) { col = Color.Lime; str = " F"; }
+                    str = String.Format("{0} {1}{2}", (float)comp, jf, str);
+                    drawSingleDesc(g, str, analogi[i].adr, analogi[i].name, str, descRects[i], getColor((uint)i), white, col, 1.0, false);
+                }
+                else
+                    drawSingleDwDesc(g, i, pointerPos, dwustany[i - head.anCnt], descRects[i], getColor((uint)i), white, 1.0, false);
+            }
+        }
+        pDC.DrawImageUnscaled(BackBuffer, 0, 0);
+    }
+
+    // prostokąt zaznaczenia myszą, rysowany odwróceniem kolorów: narysowany drugi raz znika
+    public void drawRect(System.Drawing.Graphics pDC, int x1, int y1, int x2, int y2)
+    {
+        ControlPaint.DrawReversibleFrame(this.RectangleToScreen(Rectangle.FromLTRB(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2))), Color.Black, FrameStyle.Dashed);
     }
 
     // informacja o czasie probki: godz., minuta i sekunda
@@ -1605,6 +1900,17 @@ _viewBeforeProble=0;
             }
         }
         drawSingleDesc(pDC, str1.ToString(), str2.ToString(), str.ToString(), str1.ToString(), rect, reqCol, white, col, ratio, print);
+    }
+
+    // opis sygnału w ramce koloru linii: adres i nazwa, pod nimi wartość we wskaźniku w kolorze jej stanu
+    // (val na ekranie, valPrint na wydruku); z lewej zostaje miejsce na pole wyboru
+    public void drawSingleDesc(System.Drawing.Graphics pDC, string val, string adr, string name, string valPrint, System.ValueType rect, Color reqCol, [MarshalAs(UnmanagedType.U1)] bool white, Color col, double ratio, [MarshalAs(UnmanagedType.U1)] bool print)
+    {
+        Rectangle r = (Rectangle)rect;
+        Font pFont = new System.Drawing.Font("Tahoma", (float)(10 * ratio), FontStyle.Regular, GraphicsUnit.Pixel);
+        pDC.DrawRectangle(new Pen(reqCol, 1), r);
+        pDC.DrawString(adr + " " + name, pFont, new SolidBrush(reqCol), r.Left + (int)(22 * ratio), r.Top + 3);
+        pDC.DrawString(print ? valPrint : val, pFont, new SolidBrush(col), r.Left + (int)(22 * ratio), r.Top + (int)(19 * ratio));
     }
 
     private void InitializeComponent()

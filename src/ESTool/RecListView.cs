@@ -81,6 +81,42 @@ namespace ESTool
 
 		#region Public methods
 		/// <summary>
+		/// Creates the list of recorded signals: no column sorted, icons of the sources and of the sort order.
+		/// </summary>
+		public RecListView(ResourceManager rm)
+		{
+			InitializeComponent();
+			mres = rm;
+
+			colinfo = new COL_INFO[CSORT_COLUMNS];
+			for (int i = 0; i < CSORT_COLUMNS; i++)
+			{
+				colinfo[i] = new COL_INFO();
+				colinfo[i].iSortOrder = NOSORT;
+			}
+
+			// Images 0 Inspector and 1 scheme rows, 2 ascending and 3 descending column.
+			_assembly = Assembly.GetExecutingAssembly();
+			icl = new ImageList();
+			foreach (string s in new string[] { "RecWatch.png", "RecScheme.png", "SortUp.png", "SortDown.png" })
+			{
+				_imageStream = _assembly.GetManifestResourceStream(s);
+				icl.Images.Add(Image.FromStream(_imageStream));
+			}
+			this.SmallImageList = icl;
+			this.ColumnClick += new ColumnClickEventHandler(this.OnColumnClick);
+		}
+
+		/// <summary>
+		/// Sizes every column to the wider of its header and its contents.
+		/// </summary>
+		public void AdjustColumnsWidth()
+		{
+			foreach (ColumnHeader ch in Columns)
+				ch.Width = -2;
+		}
+
+		/// <summary>
 		/// Deletes given record
 		/// </summary>
 		/// <param name="sp"></param>
@@ -178,6 +214,16 @@ namespace ESTool
 		#endregion
 
 		#region Private methods
+		/// <summary>
+		/// Shows the sort order of a column: 1 arrow up, -1 arrow down, NOSORT none.
+		/// </summary>
+		private void SetColumnSortIcon(int column, int order)
+		{
+			if (order == NOSORT) Columns[column].ImageIndex = -1;
+			else if (order > 0) Columns[column].ImageIndex = 2;
+			else Columns[column].ImageIndex = 3;
+		}
+
 		/// <summary>
 		/// Context sorting when user clicks on particular header of list view item
 		/// </summary>

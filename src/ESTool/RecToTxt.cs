@@ -423,6 +423,59 @@ namespace ESTool
             return true;
         }
 
+        /// <summary>
+        /// Creates the text file and writes its header: the source file, the exported begin and
+        /// end time, a line per signal (address, name, unit) and the column titles. The writer
+        /// owns its file, so CleanFiles closes it whatever else it closes first.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool PrepareDstFile()
+        {
+            try
+            {
+                this.fWrite = new StreamWriter(this.PathDest, false, Encoding.GetEncoding(0x4e2));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            this.fWrite.WriteLine(this.mres.GetString("RecToTxt_Header"), this.PathSource,
+                MPlot.formatTime(this.begTsec, (ushort) this.begTmsec), MPlot.formatTime(this.endTsec, (ushort) this.endTmsec));
+            StringBuilder cols = new StringBuilder(this.mres.GetString("RecToTxt_Time"));
+            foreach (RgsAnDesc a in this.analogi)
+            {
+                this.fWrite.WriteLine("{0}\t{1}\t{2}", a.adr, a.name, a.phUnit);
+                cols.Append("\t" + a.adr + "\t").AppendFormat(this.mres.GetString("RecToTxt_Flags"), a.adr);
+            }
+            foreach (RgsDwDesc d in this.dwustany)
+            {
+                this.fWrite.WriteLine("{0}\t{1}", d.adr, d.name);
+                cols.Append("\t" + d.adr + "\t").AppendFormat(this.mres.GetString("RecToTxt_Flags"), d.adr);
+            }
+            this.fWrite.WriteLine(cols.ToString());
+            return true;
+        }
+
+        /// <summary>
+        /// Writes one sample as a line: its time, then for each analog the physical value
+        /// (val * mul + shift) and the flag byte, then for each two-state signal 0 or 1 (flag bit 2
+        /// is the value 1) and the flag byte.
+        /// </summary>
+        private void WriteOnePacket(SingleImg img)
+        {
+            int i;
+            this.fWrite.Write(MPlot.formatTime(img.sec, img.msec));
+            for (i = 0; i < img.analogs.Length; i++)
+            {
+                this.fWrite.Write("\t{0}\t{1}", (float) (img.analogs[i].val * this.analogi[i].mul + this.analogi[i].shift), img.analogs[i].wiar);
+            }
+            for (i = 0; i < img.dwustans.Length; i++)
+            {
+                this.fWrite.Write("\t{0}\t{1}", ((img.dwustans[i].wiar & 2) != 0) ? 1 : 0, img.dwustans[i].wiar);
+            }
+            this.fWrite.WriteLine();
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         private bool IsPacketInTimeRange(long sec, ushort msec)
         {

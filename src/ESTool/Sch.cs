@@ -1232,10 +1232,10 @@ namespace ESTool {
 			obj2.setName(text1);
 			if (obj2.ShowDialog() == DialogResult.OK)
 			{
-				// The record size is 0x4F + dlBmp + 16 bytes per pin, rounded up to a multiple of
+				// The record size is 0x50 + dlBmp + 16 bytes per pin, rounded up to a multiple of
 				// 16 so that records stay 16-byte aligned. For example, with 3 pins and dlBmp =
-				// 20: 48 + 79 + 20 = 147, which rounds up to 160.
-				this.dlCmp = (this.lib.ilPin * 0x10) + (0x4f + this.lib.dlBmp);
+				// 20: 48 + 80 + 20 = 148, which rounds up to 160.
+				this.dlCmp = (this.lib.ilPin * 0x10) + (0x50 + this.lib.dlBmp);
 				if ((this.dlCmp % 0x10) != 0)
 				{
 					this.dlCmp = ((this.dlCmp / 0x10) * 0x10) + 0x10;
@@ -1581,6 +1581,35 @@ namespace ESTool {
 				}
 			}
 		}
+
+		/// <summary>
+		/// Reads every net label's value and status from pComm into sch.Net about twice a second
+		/// and repaints, until StopThread clears doThread or a newer RsThread replaces this one.
+		/// </summary>
+		private void ThreadRs()
+		{
+			gc_shortVar g = new gc_shortVar();
+			this.doThread = true;
+			while (this.doThread && (this.RsThread == System.Threading.Thread.CurrentThread))
+			{
+				foreach (sheet.Vars v in this.sch.Net)
+				{
+					g.varName = v.varName;
+					this.pComm.DoAction((int)Actions.GETVAR, g, null);
+					v.varValue = g.varValue;
+					v.varStatus = g.varStatus;
+				}
+				try
+				{
+					this.BeginInvoke(new MethodInvoker(this.Invalidate));
+				}
+				catch (InvalidOperationException)
+				{
+					return;
+				}
+				System.Threading.Thread.Sleep(500);
+			}
+		}
 		
 		/// <summary>
 		/// Cycles the frame setting 0 → 1 → 2 → 0; the menu check is on for 1 and 2.
@@ -1677,6 +1706,374 @@ namespace ESTool {
 		{
 			this.zaznacz = 5;
 			base.Cursor = Cursors.PanSE;
+		}
+
+		/// <summary>
+		/// Pastes the block Copy put on the clipboard where it was copied from, as the only
+		/// selection, and arms przesun 6 so that the next drag carries it, lines whole, to its place.
+		/// </summary>
+		private void menuSelPaste_Activate(object sender, EventArgs e)
+		{
+			this.sch.kasujZazn();
+			if (this.sch.wstawBlok())
+			{
+				this.przesun = 6;
+				this.zmiana = 1;
+				base.Cursor = Cursors.Hand;
+			}
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Raises by one the number that ends the text in the title block's version cell (findVer),
+		/// so "1.9" becomes "1.10" and a text without a number gets "1". A sheet without a text in
+		/// that cell is left as it is.
+		/// </summary>
+		public unsafe void schVer()
+		{
+			int wsk = 0;
+			int i;
+			int j;
+			string str = "";
+			if (!this.sch.findVer(&wsk))
+			{
+				return;
+			}
+			// Characters sit at 9..15 and 17..29; byte 16 holds the 0x31 tag.
+			for (i = 0; (i < this.sch.pS[wsk + 8]) && (i < 20); i++)
+			{
+				j = (i < 7) ? (wsk + 9 + i) : (wsk + 10 + i);
+				str = str + Convert.ToChar(this.sch.pS[j]).ToString();
+			}
+			i = str.Length;
+			while ((i > 0) && char.IsDigit(str[i - 1]))
+			{
+				i--;
+			}
+			j = (i < str.Length) ? Convert.ToInt32(str.Substring(i)) : 0;
+			str = str.Substring(0, i) + Convert.ToString(j + 1);
+			if (str.Length > 20)
+			{
+				return;
+			}
+			this.sch.pS[wsk + 8] = (byte) str.Length;
+			for (i = 0; i < str.Length; i++)
+			{
+				j = (i < 7) ? (wsk + 9 + i) : (wsk + 10 + i);
+				this.sch.pS[j] = (byte) str[i];
+			}
+		}
+
+		/// <summary>
+		/// Sheet position of a mouse point at 1:1, snapped to the 10-unit grid that numCmp numbers
+		/// by when snap is set.
+		/// </summary>
+		private void sheetXY(MouseEventArgs e, bool snap, out int x, out int y)
+		{
+			x = e.X - this.xe0;
+			y = e.Y - this.ye0;
+			if (snap)
+			{
+				x = ((x + 5) / 10) * 10;
+				y = ((y + 5) / 10) * 10;
+			}
+		}
+
+		/// <summary>
+		/// Offset of the junction, line, text or component (body or one of its texts) at (x, y),
+		/// looked for in that order, or 0.
+		/// </summary>
+		private unsafe int findItem(int x, int y)
+		{
+			int wsk = 0;
+			if (this.sch.findJnc(x, y, &wsk) || this.sch.findLine(x, y, &wsk) || this.sch.findText(x, y, &wsk)
+				|| this.sch.findCmp(x, y, &wsk) || this.sch.findTxtCmp(x, y, &wsk))
+			{
+				return wsk;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Sets the selection flag of the record at poz the way zaznaczPole does (both ends of a line).
+		/// </summary>
+		private void zaznaczItem(int poz)
+		{
+			switch (this.sch.pS[poz])
+			{
+				case 0x10:
+					this.sch.pS[poz + 10] = 0x44;
+					break;
+				case 0x30:
+					this.sch.pS[poz + 7] = 0x40;
+					break;
+				case 0x70:
+					this.sch.pS[poz + 34] = 0x40;
+					break;
+				default:
+					this.sch.pS[poz + 5] = 0x40;
+					break;
+			}
+		}
+
+		private static void setXY(byte[] rec, int i, int x, int y)
+		{
+			rec[i] = (byte) (x % 0x100);
+			rec[i + 1] = (byte) (x / 0x100);
+			rec[i + 2] = (byte) (y % 0x100);
+			rec[i + 3] = (byte) (y / 0x100);
+		}
+
+		/// <summary>
+		/// A left press at 1:1 does what the menus armed: wstaw 1, 5 and 7 place the pending text,
+		/// junction or component (anchored at the point), wstaw 3 and 4 give the two ends of a line;
+		/// usun deletes the item under the mouse; przesun 1 picks an item up, to be dropped where the
+		/// button is let go, and przesun 5 and 6 start dragging the selected or pasted block; zaznacz
+		/// 1 selects the item under the mouse and zaznacz 5 starts a field. With nothing armed the
+		/// press starts panning the sheet.
+		/// </summary>
+		private void Sch_MouseDown(object sender, MouseEventArgs e)
+		{
+			int x;
+			int y;
+			int xs;
+			int ys;
+			if ((this.zoom != 1) || (e.Button != MouseButtons.Left))
+			{
+				return;
+			}
+			base.Focus();
+			this.sheetXY(e, true, out x, out y);
+			this.sheetXY(e, false, out xs, out ys);
+			if (this.wstaw == 3)
+			{
+				setXY(this.tmpS, 1, x, y);
+				this.wstaw = 4;
+				this.sch.xm0 = x;
+				this.sch.ym0 = y;
+				this.sch.xr_old = x;
+				this.sch.yr_old = y;
+			}
+			else if (this.wstaw == 4)
+			{
+				setXY(this.tmpS, 5, x, y);
+				this.wstawLine();
+				base.Cursor = Cursors.Default;
+			}
+			else if (this.wstaw == 1)
+			{
+				setXY(this.tmpS, 1, x, y);
+				this.wstawTxt();
+			}
+			else if (this.wstaw == 5)
+			{
+				setXY(this.tmpS, 1, x, y);
+				this.wstawJnc();
+			}
+			else if (this.wstaw == 7)
+			{
+				setXY(this.tmpS, 12, x, y);
+				this.xr_old = x;
+				this.yr_old = y;
+				this.wstawCmp();
+			}
+			else if (this.usun == 1)
+			{
+				this.poz = this.findItem(xs, ys);
+				if (this.poz != 0)
+				{
+					this.sch.kasujZazn();
+					this.zaznaczItem(this.poz);
+					this.sch.usunBlok();
+					this.zmiana = 1;
+				}
+			}
+			else if (this.przesun == 1)
+			{
+				this.poz = this.findItem(xs, ys);
+				if (this.poz != 0)
+				{
+					this.przesun = 2;
+					this.xm0 = x;
+					this.ym0 = y;
+				}
+			}
+			else if (this.zaznacz == 1)
+			{
+				this.poz = this.findItem(xs, ys);
+				if (this.poz != 0)
+				{
+					this.zaznaczItem(this.poz);
+				}
+			}
+			else if ((this.przesun == 5) || (this.przesun == 6) || (this.zaznacz == 5))
+			{
+				this.MDown = (this.zaznacz == 5) ? 5 : 6;
+				this.xm0 = x;
+				this.ym0 = y;
+				this.sch.xm0 = x;
+				this.sch.ym0 = y;
+				this.sch.xr_old = x;
+				this.sch.yr_old = y;
+			}
+			else
+			{
+				this.MDown = 1;
+				this.xm0 = e.X;
+				this.ym0 = e.Y;
+				this.ex0 = this.xe0;
+				this.ey0 = this.ye0;
+			}
+			this.sch.wstaw = this.wstaw;
+			this.sch.MDown = this.MDown;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Keeps the screen point for the dialogs (mouseX, mouseY), pulls the line being drawn or
+		/// the field to the mouse, drags the block (przesunBlok stretches lines cut by the field,
+		/// przesunBlok1 carries pasted lines whole) or pans the sheet.
+		/// </summary>
+		private void Sch_MouseMove(object sender, MouseEventArgs e)
+		{
+			int x;
+			int y;
+			this.mouseX = Control.MousePosition.X;
+			this.mouseY = Control.MousePosition.Y;
+			this.sheetXY(e, true, out x, out y);
+			if ((this.wstaw == 4) || (this.MDown == 5))
+			{
+				this.sch.xr_old = x;
+				this.sch.yr_old = y;
+			}
+			else if ((this.MDown == 6) && ((x != this.xm0) || (y != this.ym0)))
+			{
+				if (this.przesun == 5)
+				{
+					this.sch.przesunBlok(this.xm0, this.ym0, x, y);
+				}
+				else
+				{
+					this.sch.przesunBlok1(this.xm0, this.ym0, x, y);
+				}
+				this.xm0 = x;
+				this.ym0 = y;
+				this.zmiana = 1;
+			}
+			else if (this.MDown == 1)
+			{
+				this.xe0 = (this.ex0 + e.X) - this.xm0;
+				this.ye0 = (this.ey0 + e.Y) - this.ym0;
+			}
+			else
+			{
+				return;
+			}
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Drops the item picked up (przesun 2): it is taken out of the sheet and inserted again,
+		/// moved by the drag, through the same wstaw code as a new one. Ends a field (selecting what
+		/// lies inside), a block drag or panning.
+		/// </summary>
+		private void Sch_MouseUp(object sender, MouseEventArgs e)
+		{
+			int x;
+			int y;
+			int dl;
+			int p = this.poz;
+			this.sheetXY(e, true, out x, out y);
+			if ((this.przesun == 2) && ((x != this.xm0) || (y != this.ym0)))
+			{
+				dl = 0x10;
+				if (this.sch.pS[p] == 0x30)
+				{
+					dl = 0x20;
+				}
+				else if (this.sch.pS[p] == 0x70)
+				{
+					dl = this.sch.pS[p + 49] * 16 + 64 + ((this.sch.pS[p + 44] + 1) / 2) * 16 + ((this.sch.pS[p + 28] + this.sch.pS[p + 29] * 256) * (this.sch.pS[p + 30] + this.sch.pS[p + 31] * 256) + 1) * this.sch.pS[p + 64];
+					if ((dl % 16) != 0)
+					{
+						dl = (dl / 16) * 16 + 16;
+					}
+				}
+				this.tmpS = new byte[dl];
+				Array.Copy(this.sch.pS, p, this.tmpS, 0, dl);
+				this.sch.kasujZazn();
+				this.zaznaczItem(p);
+				this.sch.usunBlok();
+				x = x - this.xm0;
+				y = y - this.ym0;
+				if (this.tmpS[0] == 0x70)
+				{
+					this.xr_old = (this.tmpS[12] + this.tmpS[13] * 256) + x;
+					this.yr_old = (this.tmpS[14] + this.tmpS[15] * 256) + y;
+					setXY(this.tmpS, 12, this.xr_old, this.yr_old);
+					this.dlCmp = dl;
+					this.wstawCmp();
+				}
+				else
+				{
+					setXY(this.tmpS, 1, (this.tmpS[1] + this.tmpS[2] * 256) + x, (this.tmpS[3] + this.tmpS[4] * 256) + y);
+					if (this.tmpS[0] == 0x10)
+					{
+						setXY(this.tmpS, 5, (this.tmpS[5] + this.tmpS[6] * 256) + x, (this.tmpS[7] + this.tmpS[8] * 256) + y);
+						this.wstawLine();
+					}
+					else if (this.tmpS[0] == 0x30)
+					{
+						this.wstawTxt();
+					}
+					else
+					{
+						this.wstawJnc();
+					}
+				}
+			}
+			else if (this.MDown == 5)
+			{
+				this.sch.zaznaczPole(this.xm0, this.ym0, x, y);
+				this.zaznacz = 0;
+				base.Cursor = Cursors.Default;
+			}
+			else if (this.MDown == 6)
+			{
+				this.przesun = 0;
+				base.Cursor = Cursors.Default;
+			}
+			if (this.przesun == 2)
+			{
+				this.przesun = 1;
+			}
+			this.MDown = 0;
+			this.sch.MDown = 0;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Esc ends whatever the menus armed. Space turns a component waiting to be placed a
+		/// quarter turn (orientations 0 to 3).
+		/// </summary>
+		private void Sch_KeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Escape)
+			{
+				this.wstaw = 0;
+				this.usun = 0;
+				this.przesun = 0;
+				this.zaznacz = 0;
+				this.MDown = 0;
+				this.sch.wstaw = 0;
+				this.sch.MDown = 0;
+				base.Cursor = Cursors.Default;
+				this.Invalidate();
+			}
+			else if ((e.KeyCode == Keys.Space) && (this.wstaw == 7))
+			{
+				this.tmpS[0x21] = (byte) ((this.tmpS[0x21] + 1) % 4);
+			}
 		}
 		
 		/// <summary>

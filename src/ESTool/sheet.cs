@@ -562,10 +562,10 @@ namespace ESTool
             }
             while ((pS[poz] == 112) & (poz < lengthS))
             {
-                // Record length here is typ*16 + 79 + (w*h + 1) * bitmap flag, rounded up to 16,
+                // Record length here is typ*16 + 80 + (w*h + 1) * bitmap flag, rounded up to 16,
                 // with typ at +49, w and h at +28 and +30, and the flag at +64. For typ 2, w 2, h
-                // 3 and flag 1: 32 + 79 + 7 = 118, which rounds up to 128.
-                dlCmp = pS[poz + 49] * 16 + 79 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
+                // 3 and flag 1: 32 + 80 + 7 = 119, which rounds up to 128.
+                dlCmp = pS[poz + 49] * 16 + 80 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
                     * pS[poz + 64];
                 if ((dlCmp % 16) != 0)
                 {
@@ -585,7 +585,7 @@ namespace ESTool
             }
             while ((pS[poz] == 112) & (poz < lengthS))
             {
-                dlCmp = pS[poz + 49] * 16 + 79 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
+                dlCmp = pS[poz + 49] * 16 + 80 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
                     * pS[poz + 64];
                 if ((dlCmp % 16) != 0)
                 {
@@ -1245,6 +1245,75 @@ namespace ESTool
         #endregion
 
         #region
+        /// <summary>
+        /// Draws the sheet on the screen as printSheet draws it on paper: at zoom 1 one sheet unit
+        /// is one pixel and the sheet is moved by xe0, ye0; at any other zoom the whole sheet
+        /// (rszer x rwys) is fitted into eszer x ewys. On top come red marks on what is selected,
+        /// the line being drawn (wstaw 4) or the field being dragged (MDown 5) from (xm0, ym0) to
+        /// (xr_old, yr_old), and, while rsNet is on, each net label's value from Net.
+        /// </summary>
+        public void drawSheet(Graphics pG, int xe0, int ye0, int eszer, int ewys)
+        {
+            int poz, dl, x, y;
+            if (zoom == 1) eszer = 1500;
+            else if (eszer * rwys > ewys * rszer) eszer = (int)(ewys * 1500 / rwys);
+            else eszer = (int)(eszer * 1500 / rszer);
+            printSheet(pG, xe0, ye0, eszer, ewys);
+            poz = 16;
+            while ((pS[poz] == 16) & (poz < lengthS))
+            {
+                if ((pS[poz + 10] & 64) != 0) markSel(pG, pS[poz + 1] + pS[poz + 2] * 256, pS[poz + 3] + pS[poz + 4] * 256);
+                if ((pS[poz + 10] & 4) != 0) markSel(pG, pS[poz + 5] + pS[poz + 6] * 256, pS[poz + 7] + pS[poz + 8] * 256);
+                poz = poz + 16;
+            }
+            while (((pS[poz] == 32) | (pS[poz] == 96)) & (poz < lengthS))
+            {
+                if (pS[poz + 5] == 64) markSel(pG, pS[poz + 1] + pS[poz + 2] * 256, pS[poz + 3] + pS[poz + 4] * 256);
+                poz = poz + 16;
+            }
+            while ((pS[poz] == 48) & (poz < lengthS))
+            {
+                if (pS[poz + 7] == 64) markSel(pG, pS[poz + 1] + pS[poz + 2] * 256, pS[poz + 3] + pS[poz + 4] * 256);
+                poz = poz + 32;
+            }
+            while ((pS[poz] == 112) & (poz < lengthS))
+            {
+                if (pS[poz + 34] == 64) markSel(pG, pS[poz + 12] + pS[poz + 13] * 256, pS[poz + 14] + pS[poz + 15] * 256);
+                dl = pS[poz + 49] * 16 + 64 + ((pS[poz + 44] + 1) / 2) * 16 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1) * pS[poz + 64];
+                if ((dl % 16) != 0)
+                {
+                    dl = (dl / 16) * 16 + 16;
+                }
+                poz = poz + dl;
+            }
+            if (wstaw == 4) printLine(pG, xm0, ym0, xr_old, yr_old);
+            if (MDown == 5)
+            {
+                printLine(pG, xm0, ym0, xr_old, ym0);
+                printLine(pG, xm0, yr_old, xr_old, yr_old);
+                printLine(pG, xm0, ym0, xm0, yr_old);
+                printLine(pG, xr_old, ym0, xr_old, yr_old);
+            }
+            // The value goes after the label, 8 units a character, or above it when the label is
+            // vertical.
+            if (rsNet && (Net != null))
+            {
+                for (nrNet = 0; nrNet < Net.Length; nrNet++)
+                {
+                    x = Net[nrNet].varX;
+                    y = Net[nrNet].varY;
+                    if ((Net[nrNet].pfnt & 128) != 0) y = y - Net[nrNet].varName.Length * 8 - 4;
+                    else x = x + Net[nrNet].varName.Length * 8 + 4;
+                    printText(pG, "= " + Net[nrNet].varValue, x, y, Net[nrNet].pfnt);
+                }
+            }
+        }
+
+        private void markSel(Graphics pG, int x, int y)
+        {
+            pG.DrawRectangle(System.Drawing.Pens.Red, (int)(a * x + xp0) - 3, (int)(a * y + yp0) - 3, 6, 6);
+        }
+
         /// <summary>
         /// Draws the whole sheet onto pG. The scale is a = eszer / 1500, so 1500 sheet units fill
         /// the target width. For eszer 750, a is 0.5 and (100,200) maps to (xe0+50, ye0+100). The
@@ -1999,10 +2068,9 @@ namespace ESTool
             // per two parts). For 3 parts, that is poz + 64 + 32.
             int drugiPin = poz + 64 + ((nrPart + 1) / 2) * 16;
             // Same length rule as the block operations: for 3 parts, typ 2, a 2 x 3 bitmap and
-            // flag 1, this is 32 + 64 + 32 + 6 = 134, which rounds up to 144. It uses xp*yp and
-            // not w*h + 1, because the bitmap's leading byte is skipped by the pre-increment
-            // below.
-            dlpCmp = ((nrPart + 1) / 2) * 16 + 64 + typCmp * 16 + (xp * yp) * pS[poz + 64];
+            // flag 1, this is 32 + 64 + 32 + 7 = 135, which rounds up to 144. The + 1 is the
+            // bitmap's leading byte, which the pre-increment below skips.
+            dlpCmp = ((nrPart + 1) / 2) * 16 + 64 + typCmp * 16 + (xp * yp + 1) * pS[poz + 64];
 
             if ((dlpCmp % 16) != 0)
             {

@@ -1,0 +1,10 @@
+namespace ESTool
+{
+	/// <summary>
+	/// Sort order of a list column.
+	/// </summary>
+	public class COL_INFO
+	{
+		public int iSortOrder;
+	}
+}
