@@ -1,10 +1,10 @@
 // Stand-in for the maker's separate ES compiler program, which is not available. It computes its
 // outputs from the input sheets, read with the program's own `sheet` code: <device>.bin in the
 // configuration folder (the program that the PLC stand-in runs, in the format stubs/PlcDevice.cs
-// describes; its variables are the sheets' net labels) and four text files: the errors (a sheet
-// that cannot be read, a component without designator, a designator used twice), the warnings
-// (a component type missing from the component library), the table of components and the list of
-// net labels.
+// describes: its variables are the sheets' net labels, its code their component records; not
+// written when there are errors) and four text files: the errors (a sheet that cannot be read, a
+// component without designator, a designator used twice), the warnings (a component type missing
+// from the component library), the table of components and the list of net labels.
 using System;
 using System.Collections;
 using System.IO;
@@ -24,6 +24,7 @@ namespace ESTool
 			SortedList nets = new SortedList();
 			Hashtable used = new Hashtable();
 			ArrayList libNames = new ArrayList();
+			MemoryStream code = new MemoryStream();
 			Library lib = new Library();
 			string[] outFiles = new string[4];
 			string name;
@@ -62,11 +63,27 @@ namespace ESTool
 							war.Add(string.Format("{0}: component {1} of type {2} is not in the library {3}", name, c.cmpNr, c.cmpName, libFile));
 						tab.Add(string.Format("{0,-10} {1,-10} {2,-20} {3,5} {4,5}", c.cmpNr, c.cmpName, name, c.cmpX, c.cmpY));
 					}
+					// The program code is the sheet's component records, from the first one on.
+					if (s.cmp.Length > 0)
+						code.Write(b, s.cmp[0].cmpPoz, b.Length - s.cmp[0].cmpPoz);
 					foreach (sheet.Vars v in s.Net)
 						nets[v.varName] = string.Format("{0} {1} ({2},{3})", nets[v.varName] ?? string.Format("{0,-10}", v.varName), name, v.varX, v.varY);
 				}
 			}
-			WriteBin(string.Format("{0}\\{1}.bin", dir, devName), nets.GetKeyList());
+			// A program with errors is not written, nor is an older one left behind.
+			string binFile = string.Format("{0}\\{1}.bin", dir, devName);
+			File.Delete(binFile);
+			if (err.Count == 0)
+			{
+				string head = "ESPRG";
+				foreach (string v in nets.Keys)
+					head += " " + v;
+				using (FileStream bin = new FileStream(binFile, FileMode.Create))
+				{
+					bin.Write(Encoding.ASCII.GetBytes(head + "\n"), 0, head.Length + 1);
+					code.WriteTo(bin);
+				}
+			}
 			outFiles[0] = WriteList(dir, devName, ".err", err);
 			outFiles[1] = WriteList(dir, devName, ".war", war);
 			outFiles[2] = WriteList(dir, devName, ".tab", tab);
@@ -83,10 +100,6 @@ namespace ESTool
 			string file = string.Format("{0}\\{1}{2}", dir, devName, ext);
 			File.WriteAllLines(file, (string[])lines.ToArray(typeof(string)));
 			return file;
-		}
-
-		static void WriteBin(string file, IList vars)
-		{
 		}
 	}
 }

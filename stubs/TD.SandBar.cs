@@ -35,7 +35,7 @@ namespace TD.SandBar
 			{
 				ToolbarItemBase it = this[k];
 				if (it is ContextMenuBarItem) { it.owner = owner; continue; }
-				if (k > 0 && it.BeginGroup) target.Add(new ToolStripSeparator());
+				if (k > 0 && it.BeginGroup && it.Visible) target.Add(new ToolStripSeparator());
 				it.owner = owner;
 				target.Add(it.View);
 			}
@@ -57,11 +57,17 @@ namespace TD.SandBar
 		public string Text { get { return text; } set { text = value ?? ""; Sync(); } }
 		public string ToolTipText { get { return toolTip; } set { toolTip = value ?? ""; Sync(); } }
 		public bool Enabled { get { return enabled; } set { enabled = value; Sync(); } }
-		public bool Visible { get { return visible; } set { visible = value; Sync(); } }
+		public bool Visible { get { return visible; } set { visible = value; Sync(); if (beginGroup) OwnerChanged(); } }
 		public object Tag { get; set; }
 		public Icon Icon { get { return icon; } set { icon = value; Sync(); } }
 		public Font Font { get { return font; } set { font = value; Sync(); } }
-		public bool BeginGroup { get { return beginGroup; } set { beginGroup = value; if (owner is ToolbarItemBase) ((ToolbarItemBase)owner).ItemsChanged(); else if (owner is IBar) ((IBar)owner).Rebuild(); } }
+		public bool BeginGroup { get { return beginGroup; } set { beginGroup = value; OwnerChanged(); } }
+
+		private void OwnerChanged()
+		{
+			if (owner is ToolbarItemBase) ((ToolbarItemBase)owner).ItemsChanged();
+			else if (owner is IBar) ((IBar)owner).Rebuild();
+		}
 
 		/// <summary>The bar that shows this item (through its parent menus).</summary>
 		public Control ToolBar
@@ -114,6 +120,12 @@ namespace TD.SandBar
 			if (dd != null) ItemList.Fill(dd.DropDownItems, this);
 		}
 
+		/// <summary>A drop-down paints like the strip that holds its entry.</summary>
+		internal static void SameLook(ToolStripDropDownItem item)
+		{
+			if (item.Owner != null) item.DropDown.Renderer = item.Owner.Renderer;
+		}
+
 		internal static Image ToImage(Icon icon, Size size)
 		{
 			if (icon == null) return null;
@@ -158,6 +170,7 @@ namespace TD.SandBar
 		{
 			ToolStripSplitButton b = new ToolStripSplitButton();
 			b.ButtonClick += delegate { OnViewClick(); };
+			b.DropDownOpening += delegate { SameLook(b); };
 			return b;
 		}
 		internal override void Sync()
@@ -192,7 +205,7 @@ namespace TD.SandBar
 		{
 			ToolStripMenuItem m = new ToolStripMenuItem();
 			m.Click += delegate { OnViewClick(); };
-			m.DropDownOpening += delegate { RaiseBeforePopup(); };
+			m.DropDownOpening += delegate { RaiseBeforePopup(); SameLook(m); };
 			return m;
 		}
 
@@ -450,6 +463,12 @@ namespace TD.SandBar
 					Size p = Preferred(c);
 					if (c is ToolBar) x = Math.Max(x, ((ToolBar)c).DockOffset);
 					int w = (c is MenuBar && row.Count == 1) ? Math.Max(p.Width, ClientSize.Width) : p.Width;
+					if (!vertical && x > 0 && x + w > ClientSize.Width)
+					{
+						// A bar that does not fit goes to a new row.
+						y += h;
+						x = h = 0;
+					}
 					if (vertical) c.SetBounds(y, x, p.Width, p.Height); else c.SetBounds(x, y, w, p.Height);
 					x += vertical ? p.Height : w;
 					h = Math.Max(h, vertical ? p.Width : p.Height);

@@ -1435,9 +1435,10 @@ namespace ESTool
                 parentNode = this.Nodes[0];
                 if (parentNode != null)
                 {
-                    // Clears the dirty counter so closing is never reported as unsaved. activeCfg
-                    // is not cleared here; NewProject clears it itself.
+                    // Clears the dirty counter so closing is never reported as unsaved, and the
+                    // active configuration, which left with the tree.
                     this.Nodes.Remove(parentNode);
+                    this.activeCfg = null;
                     this.treeEmpty = true;
                     this.bMustSave = 0;
                     bRes = true;
@@ -1742,7 +1743,8 @@ namespace ESTool
                         oldDevName);
                     int len = oldName.Length;
     
-                    if(0 == cip.pszFileName.IndexOf(oldName))
+                    // A stored path may hold either separator, so both are compared alike.
+                    if(0 == cip.pszFileName.Replace('/', '\\').IndexOf(oldName.Replace('/', '\\')))
                     {
                         restName = cip.pszFileName.Substring(len);
                         cip.pszFileName = string.Format("{0}\\{1}\\{2}", pp.pszPrjDir, newDevName, restName);
@@ -1861,6 +1863,8 @@ namespace ESTool
         {
             SetActiveCfgAction(null);
             bMustSave += 1;
+            // The property pane shows the new default state.
+            this.TreeView_AfterSelect(this, new TreeViewEventArgs(this.SelectedNode));
         }
 
         public void OpenAllSchFiles_Activate(

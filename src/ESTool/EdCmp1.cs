@@ -491,8 +491,9 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// Writes into the pin record at pozPin that picLib_MouseDown picked: the pin number goes
-		/// to offsets 2 to 6 of it. The number is limited to 4 characters and the name to 6.
+		/// Writes into the pin record at pozPin that picLib_MouseDown picked (before a pick pozPin
+		/// is 0, the unread file header): the pin number goes to offsets 2 to 6 of it. The number
+		/// is limited to 4 characters and the name to 6.
 		/// </summary>
 		private void tNrPin_TextChanged(object sender, EventArgs e)
 		{

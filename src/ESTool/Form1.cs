@@ -47,9 +47,8 @@ namespace ESTool
 
         private void ExitCmd(Object sender, EventArgs e)
         {
-            // Close runs the form's closing logic first; Application.Exit then ends the message
-            // loop even if other forms remain.
-            this.Close();
+            // Application.Exit runs the closing logic of every form, save questions included, and
+            // ends the message loop unless one of them is cancelled.
             Application.Exit();
         }
 

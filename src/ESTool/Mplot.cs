@@ -1092,12 +1092,12 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
             }
             g.ResetClip();
 
-            // pointer with its time
+            // pointer with its time, written on the side of the pointer with more room
             if (maxP > 0 && pointerPos >= probeBegin && pointerPos < probeBegin + windowLen)
             {
                 x = ulx + (pointerPos - probeBegin) * xWid / windowLen;
                 g.DrawLine(Pens.Red, x, uly, x, lry);
-                g.DrawString(formatTime(getImgSec(pointerPos), getImgMsec(pointerPos)), pFont, Brushes.Red, x + 2, uly + 2);
+                g.DrawString(formatTime(getImgSec(pointerPos), getImgMsec(pointerPos)), pFont, Brushes.Red, (x < ulx + xWid / 2) ? x + 2 : x - 2, uly + 2, (x < ulx + xWid / 2) ? new StringFormat() : formR);
             }
 
             // the time range in view, for Export view

@@ -1576,6 +1576,7 @@ namespace ESTool {
 						this.menuSel.Enabled = false;
 					}
 					this.sch.findNet();
+					this.doThread = true;
 					this.RsThread = new System.Threading.Thread(new System.Threading.ThreadStart(ThreadRs));
 					this.RsThread.Start();
 				}
@@ -1589,7 +1590,6 @@ namespace ESTool {
 		private void ThreadRs()
 		{
 			gc_shortVar g = new gc_shortVar();
-			this.doThread = true;
 			while (this.doThread && (this.RsThread == System.Threading.Thread.CurrentThread))
 			{
 				foreach (sheet.Vars v in this.sch.Net)
@@ -1940,6 +1940,11 @@ namespace ESTool {
 			int y;
 			this.mouseX = Control.MousePosition.X;
 			this.mouseY = Control.MousePosition.Y;
+			// Space, which turns the component waiting to be placed, needs the focus back here.
+			if (this.wstaw == 7)
+			{
+				base.Focus();
+			}
 			this.sheetXY(e, true, out x, out y);
 			if ((this.wstaw == 4) || (this.MDown == 5))
 			{

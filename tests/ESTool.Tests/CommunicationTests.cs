@@ -242,15 +242,14 @@ namespace ESTool.Tests
 		public void SendAProgramFileAndRunItFromRamOrFlash()
 		{
 			Form1 f = NewForm();
-			string bin = Bin("p.bin"), question = null;
+			string bin = Bin("p.bin");
 			string[] box = new string[1];
 			Connect(f, 6);
 			AnswerFile(bin);
 			WhenShown<RunActionDlg>(d => Click(d, "button2"));
 			Button(f, "SendPrgFile");
 			Assert.Equal((int)new FileInfo(bin).Length, Get<ProgressBarItem>(f, "progressBarItem1").Maximum);
-			WaitFor(() => Text(f, "prgSource") == "RAM");
-			Assert.StartsWith("p.bin", Text(f, "runprgName"));
+			WaitFor(() => (Text(f, "prgSource") == "RAM") && (Text(f, "runprgName") == "p.bin  " + File.GetLastWriteTime(bin)));
 
 			AnswerFile(bin);
 			AnswerBox("Yes", box);

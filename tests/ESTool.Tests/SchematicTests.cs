@@ -177,8 +177,8 @@ namespace ESTool.Tests
 		}
 
 		/// <summary>
-		/// Paint draws the sheet 1:1 in its frame (toggled by the frame menu), scrolled by a pan, and
-		/// fitted at full size.
+		/// Paint draws the sheet 1:1 in its frame (toggled by the frame menu) with a net label's
+		/// live value while those are on, scrolled by a pan, and fitted at full size.
 		/// </summary>
 		[Fact]
 		public void PaintDrawsTheSheetAtOneToOneAndAtFullSize()
@@ -194,6 +194,16 @@ namespace ESTool.Tests
 			Assert.True(Dark(b, 20, 500) && !Dark(b, 90, 500));
 			Menu(s, "menuRamka");
 			Assert.False(Dark(Paint(s), 20, 500));
+			TypeText("A1", true);
+			Menu(s, "menuAddText");
+			Click(s, 600, 400);
+			sheet sh = Sheet(s);
+			sh.findNet();
+			sh.Net[0].varValue = "1";
+			Assert.False(Ink(Paint(s), 622, 390, 640, 399));
+			sh.rsNet = true;
+			Assert.True(Ink(Paint(s), 622, 390, 640, 399));
+			sh.rsNet = false;
 			Drag(s, 500, 500, 450, 480);
 			Assert.Equal(new[] { -50, -20 }, new[] { s.SheetXOffset, s.SheetYOffset });
 			b = Paint(s);

@@ -47,6 +47,10 @@ namespace ESTool.Tests
 		{
 			using (Form1 f = new Form1(""))
 			{
+				// Start locked, as the program does (other tests may have set a level).
+				Module1.SetCurrentFunctionality(0);
+				Module1.cbk = false;
+				Get<CPrjTree>(f, "pt").Update_DEV_PROP_TypeConverter();
 				try
 				{
 					// No key, then a level out of range: both stay locked.
