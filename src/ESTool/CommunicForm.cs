@@ -203,7 +203,13 @@ namespace ESTool
 			while (!stopEvent.WaitOne(500))
 			{
 				Poll();
-				Notify((int)ESUtility.MsgType.WINMSG_RECORD_AND_RT_STATUS_NOTIFYED, null);
+				// Recording reads the values and writes its file on the window's thread, where Stop
+				// closes that file.
+				System.Windows.Forms.Control c = (pNotify == null) ? null : pNotify.Target as System.Windows.Forms.Control;
+				if ((c != null) && c.IsHandleCreated)
+					c.BeginInvoke(pNotify, (int)ESUtility.MsgType.WINMSG_RECORD_AND_RT_STATUS_NOTIFYED, null, null);
+				else
+					Notify((int)ESUtility.MsgType.WINMSG_RECORD_AND_RT_STATUS_NOTIFYED, null);
 			}
 		}
 	}

@@ -295,14 +295,14 @@ namespace ESTool
 			tabFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
 			txtFileFont = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 			txtFileFontFixed = new System.Drawing.Font("Courier New", 9F);
-			iconTrNone = DotIcon(System.Drawing.Color.Gray);
-			iconTrOK = DotIcon(System.Drawing.Color.LimeGreen);
-			iconTrBad = DotIcon(System.Drawing.Color.Red);
+			iconTrNone = BlankIcon();
+			iconTrOK = BlankIcon();
+			iconTrBad = BlankIcon();
 			iconErr = new System.Drawing.Icon(asm.GetManifestResourceStream("nodeerr.ico"));
 			iconErrGray = new System.Drawing.Icon(asm.GetManifestResourceStream("nodeerr_gray.ico"));
 			iconWar = new System.Drawing.Icon(asm.GetManifestResourceStream("nodewar.ico"));
 			iconWarGray = new System.Drawing.Icon(asm.GetManifestResourceStream("nodewar_gray.ico"));
-			bitmapRecord = DotIcon(System.Drawing.Color.Red).ToBitmap();
+			bitmapRecord = new System.Drawing.Bitmap(16, 16);
 
 			InitializeComponent();
 
@@ -325,6 +325,13 @@ namespace ESTool
 			this.Closing += Form1_ClosingEvent;
 
 			LoadRegistrySettings();
+			// Mono's LinkLabel throws on a mouse move over an empty link area, so an empty recent
+			// project slot is disabled.
+			foreach (LinkLabel l in new LinkLabel[] { recentLabel1, recentLabel2, recentLabel3, recentLabel4, recentLabel5, recentLabel6 })
+			{
+				l.Enabled = (l.Text.Length > 0);
+				l.TextChanged += delegate(object s, EventArgs e) { ((Control)s).Enabled = (((Control)s).Text.Length > 0); };
+			}
 			szUILanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\ES\\ESTool").GetValue("UILanguage", "") as string;
 			ApplyColorScheme(iCurrentRendererType);
 			CommStatusNotify((int)ESUtility.MsgType.WINMSG_COMM_INIT, null);
@@ -338,14 +345,11 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// A small round icon of one colour, for the link state in the status bar.
+		/// A blank placeholder for the link state icons, which have no art here.
 		/// </summary>
-		private static System.Drawing.Icon DotIcon(System.Drawing.Color c)
+		private static System.Drawing.Icon BlankIcon()
 		{
-			System.Drawing.Bitmap b = new System.Drawing.Bitmap(16, 16);
-			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
-				g.FillEllipse(new System.Drawing.SolidBrush(c), 2, 2, 11, 11);
-			return System.Drawing.Icon.FromHandle(b.GetHicon());
+			return System.Drawing.Icon.FromHandle(new System.Drawing.Bitmap(16, 16).GetHicon());
 		}
 
 		/// <summary>

@@ -67,9 +67,14 @@ namespace ESTool.Tests
 			t.Start();
 		}
 
-		/// <summary>Answers the next open / save file dialog with path.</summary>
+		/// <summary>
+		/// Answers the next open / save file dialog with path. The dialog starts in path's folder,
+		/// for Mono's dialog refuses to accept while its remembered folder is gone.
+		/// </summary>
 		internal static void AnswerFile(string path)
 		{
+			typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+				.Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
 			WhenShown<Form>(d =>
 			{
 				d.Controls.OfType<ComboBox>().First(c => (c.GetType() == typeof(ComboBox)) && (c.DropDownStyle != ComboBoxStyle.DropDownList)).Text = path;

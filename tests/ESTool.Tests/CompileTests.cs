@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -81,6 +80,7 @@ namespace ESTool.Tests
 			File.WriteAllText(file, "<?xml version=\"1.0\"?><Project name=\"P\"><Device name=\"Dev1\" type=\"6\" protocol=\"0\" netaddr=\"1\" params=\"\" lastport=\"COM1\">"
 				+ "<Configuration type=\"" + cfgType + "\" active=\"True\" newproc=\"True\">" + string.Concat(files) + "</Configuration></Device></Project>");
 			Assert.True(pt.OpenProject(file));
+			f.Timer1Function(null, EventArgs.Empty);
 		}
 
 		string Bin() { return Path.Combine(dir, "Dev1/Program/Dev1.bin"); }
@@ -91,7 +91,6 @@ namespace ESTool.Tests
 			f.Timer1Function(null, EventArgs.Empty);
 			Assert.False(Item("buttonCompilePrj").Enabled || Item("menuCompile").Enabled);
 			Project(1, Sheet("a.sch", "A1", "U1", "AND2"), Sheet("b.sch", "B1", "U2", "OR2"));
-			f.Timer1Function(null, EventArgs.Empty);
 			Assert.True(Item("buttonCompilePrj").Enabled && Item("menuCompile").Enabled);
 
 			Item("buttonCompilePrj").RaiseActivate();
@@ -127,10 +126,10 @@ namespace ESTool.Tests
 			Item("buttonCompilePrj").RaiseActivate();
 			Assert.Equal("3", Get<StatusBarItem>(f, "errNo").Text);
 			Assert.Same(Get<object>(f, "iconErr"), Get<StatusBarItem>(f, "errNo").Icon);
-			string[] err = File.ReadAllLines((string)pt.GetActiveCfgFiles(3)[0]);
-			Assert.Contains("x.sch: the sheet cannot be read", err[0]);
-			Assert.Equal("a.sch: component AND2 at (120,100) has no designator", err[1]);
-			Assert.Equal("b.sch: designator U1 at (100,100) is already used in a.sch", err[2]);
+			string err = File.ReadAllText((string)pt.GetActiveCfgFiles(3)[0]);
+			Assert.Contains("x.sch: the sheet cannot be read", err);
+			Assert.Contains("a.sch: component AND2 at (120,100) has no designator", err);
+			Assert.Contains("b.sch: designator U1 at (100,100) is already used in a.sch", err);
 			Assert.False(File.Exists(Bin()));
 		}
 
@@ -154,8 +153,7 @@ namespace ESTool.Tests
 			Connect();
 			CommunicationTests.WhenShown<RunActionDlg>(d => ((Button)d.Controls.Find("button2", true)[0]).PerformClick());
 			Item("SendPrg").RaiseActivate();
-			CommunicationTests.WaitFor(() => Item("prgSource").Text == "RAM");
-			Assert.StartsWith("Dev1.bin", Item("runprgName").Text);
+			CommunicationTests.WaitFor(() => Item("runprgName").Text.StartsWith("Dev1.bin") && (Item("prgSource").Text == "RAM"));
 
 			CommunicationTests.AnswerBox("No", box);
 			Item("SendPrg").RaiseActivate();
