@@ -1,17 +1,9 @@
 namespace ESTool
 {
 	/// <summary>
-	/// Header of a recording (.rgs): mark, name, signal counts, first and last packet time.
+	/// Header of a recording (.rgs) as RecToTxt reads it: the same record as RgsHdr.
 	/// </summary>
-	public class FileHeader
+	public class FileHeader : RgsHdr
 	{
-		public string mark;
-		public string name;
-		public uint anCnt;
-		public uint dwCnt;
-		public long bTime;
-		public ushort bMsec;
-		public long eTime;
-		public ushort eMsec;
 	}
 }

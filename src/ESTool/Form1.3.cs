@@ -466,6 +466,7 @@ namespace ESTool
             {
                 livePlotDoc.TabImage = null;
             }
+            UpdatePlotUI(null != GetActivePlotFile());
         }
 
         private void OnStopRecordButton(Object sender, EventArgs e)
@@ -738,8 +739,8 @@ namespace ESTool
 
             if (lai != null)
             {
-                // A null tabdocs would throw on Length here. Only an empty array returns early.
-                if (lai.tabdocs.Length <= 0)
+                // No documents were read, for example when the layout holds only a recording.
+                if ((lai.tabdocs == null) || (lai.tabdocs.Length <= 0))
                 {
                     return;
                 }

@@ -372,6 +372,20 @@ namespace ESTool.Tests
 		}
 
 		[Fact]
+		public void LayoutWithADocumentTheProjectDoesNotNameOpensWithoutIt()
+		{
+			Open();
+			Menu("menuSaveAll");
+			Menu("menuButtonItem1");
+			// A document the additional info does not name, as a recording is.
+			string layout = Path.Combine(new DirectoryInfo(Application.CommonAppDataPath).Parent.FullName, name + "_layout.xml");
+			File.WriteAllText(layout, File.ReadAllText(layout).Replace("</DockLayout>", "<Document Guid=\"" + Guid.NewGuid() + "\" Selected=\"1\" /></DockLayout>"));
+			Call(f, "RecentLabelClickAction", 1);
+			Assert.False(pt.IsEmpty());
+			Assert.Empty(Docks().Documents);
+		}
+
+		[Fact]
 		public void ClosingAModifiedProjectAsksAndCancelKeepsTheWindow()
 		{
 			Open();
