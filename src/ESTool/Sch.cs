@@ -744,9 +744,13 @@ namespace ESTool {
 			return flag;
 		}
 		
-		private void menuSave_Click(object sender, EventArgs e)
+		private unsafe void menuSave_Click(object sender, EventArgs e)
 		{
+			CTRL_PROP cp = this.Tag as CTRL_PROP;
 			this.schSave(this.schName);
+			// As Form1's Save does: our own write is no outside change for ReloadModifiedDocuments.
+			if (cp != null)
+				cp.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(this.schName).ToPointer());
 		}
 		
 		private void menuSaveAs_Click(object sender, EventArgs e)

@@ -74,12 +74,12 @@ namespace ESTool.Tests
 			return file;
 		}
 
-		/// <summary>Exports the active plot's file as OnPlotExport does, all or the viewed range; returns the lines.</summary>
-		string[] Export(MPlot p, bool all)
+		/// <summary>Exports the active plot through Export > Whole recording or Visible range (file dialog answered); returns the lines.</summary>
+		string[] Export(Form1 f, bool all)
 		{
 			string txt = Path.Combine(dir, all ? "all.txt" : "view.txt");
-			RecToTxt rec = new RecToTxt(p.GetViewFileName(), txt, mres);
-			Assert.True(all ? rec.ExportAction() : rec.ExportAction(p.GetStartTimeViewedSec(), p.GetStartTimeViewedMSec(), p.GetEndTimeViewedSec(), p.GetEndTimeViewedMSec()));
+			CommunicationTests.AnswerFile(txt);
+			Get<ToolbarItemBase>(f, all ? "menuExportAll" : "menuExportView").RaiseActivate();
 			return File.ReadAllLines(txt, Encoding.GetEncoding(1250));
 		}
 
@@ -91,7 +91,8 @@ namespace ESTool.Tests
 				f.Show();
 				TD.SandBar.ToolBar bar = Get<TD.SandBar.ToolBar>(f, "toolBar3");
 				Assert.False(bar.Visible);
-				Assert.True(f.OpenPlot(true, Rgs("a.rgs", false, 5)));
+				CommunicationTests.AnswerFile(Rgs("a.rgs", false, 5));
+				Button(f, "menuOpenRecFile");
 				MPlot p = Plot(f);
 				Paint(p);
 				string unit = null;
@@ -129,7 +130,7 @@ namespace ESTool.Tests
 				string unit = null;
 				Assert.Equal(5.0, Phys(p, 2, ref unit));
 				Assert.Equal("V", unit);
-				string[] l = Export(p, true);
+				string[] l = Export(f, true);
 				Assert.Equal(new[] { "A1\tTemp\tV", "B1\tPump" }, l.Skip(3).Take(2));
 				Assert.Equal(At(2) + "\t5\t0\t0\t1", l.Last());
 			}
@@ -142,7 +143,7 @@ namespace ESTool.Tests
 			{
 				string file = Rgs("a.rgs", false, 5);
 				Assert.True(f.OpenPlot(true, file));
-				string[] l = Export(Plot(f), true);
+				string[] l = Export(f, true);
 				Assert.Equal(new[] { "Source file: " + file, "Begin: " + MPlot.formatTime(T0, 0), "End: " + At(4),
 					"A1\tTemp\tV", "B1\tPump", "Time\tA1\tA1 flags\tB1\tB1 flags",
 					At(0) + "\t1\t0\t0\t1", At(1) + "\t3\t0\t1\t2" }, l.Take(8));
@@ -172,7 +173,7 @@ namespace ESTool.Tests
 				Assert.InRange(first, 250, 260);
 				Assert.InRange(last, 505, 515);
 
-				string[] rows = Export(p, false).Skip(6).ToArray();
+				string[] rows = Export(f, false).Skip(6).ToArray();
 				Assert.Equal(last - first + 1, rows.Length);
 				Assert.StartsWith(At(first) + "\t", rows[0]);
 				Assert.StartsWith(At(last) + "\t", rows.Last());
@@ -366,7 +367,8 @@ namespace ESTool.Tests
 				try
 				{
 					Connect(f);
-					Assert.True(f.OpenPlot(false, file));
+					CommunicationTests.AnswerFile(file);
+					Button(f, "StartRecButton");
 					MPlot p = Plot(f);
 					WaitSamples(p, 2);
 					string unit = null;
@@ -403,7 +405,7 @@ namespace ESTool.Tests
 					Assert.False(live.IsLiveStarted());
 
 					Assert.True(f.OpenPlot(true, file));
-					string[] l = Export(Plot(f), true);
+					string[] l = Export(f, true);
 					Assert.Equal(new[] { "A1\tA1\t", "B1\tB1" }, l.Skip(3).Take(2));
 					Assert.Equal(6 + live.getCount(), l.Length);
 				}

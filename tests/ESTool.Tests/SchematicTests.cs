@@ -543,14 +543,32 @@ namespace ESTool.Tests
 			return b;
 		}
 
-		/// <summary>A missing file and one larger than the sheet buffer are refused.</summary>
+		/// <summary>A file larger than the sheet buffer is refused (a missing one: see OpenSchFile's test).</summary>
 		[Fact]
-		public void MissingOrTooLargeFileIsRefused()
+		public void TooLargeFileIsRefused()
 		{
 			string big = Path.Combine(dir, "big.sch");
 			File.WriteAllBytes(big, new byte[120001]);
-			Assert.Equal(1, new Sch(Path.Combine(dir, "none.sch"), false, mres).GetErrorValue());
 			Assert.Equal(1, new Sch(big, false, mres).GetErrorValue());
+		}
+
+		/// <summary>
+		/// Save from the schematic's own menu keeps the tab's file time, so the main window's timer
+		/// does not take the write for an outside change.
+		/// </summary>
+		[Fact]
+		public unsafe void OwnMenuSaveIsNoOutsideChange()
+		{
+			string a = SavedLine("s.sch", 200);
+			File.SetLastWriteTimeUtc(a, new DateTime(2000, 1, 1));
+			using (Form1 f = new Form1(""))
+			{
+				Assert.True(f.OpenSchFile(a, Guid.Empty, null, null, false));
+				Sch s = (Sch)((TD.SandDock.SandDockManager)Get(f, "sandDockManager1")).Documents[0].Controls[0];
+				Menu(s, "menuSave");
+				long now = Module1.GetFileModifyTime((sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(a).ToPointer());
+				Assert.Equal(now, ((CTRL_PROP)s.Tag).shFileModifyTime);
+			}
 		}
 	}
 }
