@@ -27,15 +27,18 @@ namespace TD.SandBar
 		protected override void SetItem(int index, ToolbarItemBase item) { base.SetItem(index, item); changed(); }
 		protected override void ClearItems() { base.ClearItems(); changed(); }
 
-		/// <summary>Puts the entries of these items into a strip or drop-down; BeginGroup adds a separator.</summary>
+		/// <summary>Puts the entries of these items into a strip or drop-down; BeginGroup on a visible item
+		/// after another visible one adds a separator.</summary>
 		internal void Fill(ToolStripItemCollection target, object owner)
 		{
 			target.Clear();
+			bool shown = false;
 			for (int k = 0; k < Count; k++)
 			{
 				ToolbarItemBase it = this[k];
 				if (it is ContextMenuBarItem) { it.owner = owner; continue; }
-				if (k > 0 && it.BeginGroup && it.Visible) target.Add(new ToolStripSeparator());
+				if (shown && it.BeginGroup && it.Visible) target.Add(new ToolStripSeparator());
+				shown |= it.Visible;
 				it.owner = owner;
 				target.Add(it.View);
 			}
@@ -57,7 +60,7 @@ namespace TD.SandBar
 		public string Text { get { return text; } set { text = value ?? ""; Sync(); } }
 		public string ToolTipText { get { return toolTip; } set { toolTip = value ?? ""; Sync(); } }
 		public bool Enabled { get { return enabled; } set { enabled = value; Sync(); } }
-		public bool Visible { get { return visible; } set { visible = value; Sync(); if (beginGroup) OwnerChanged(); } }
+		public bool Visible { get { return visible; } set { visible = value; Sync(); OwnerChanged(); } }
 		public object Tag { get; set; }
 		public Icon Icon { get { return icon; } set { icon = value; Sync(); } }
 		public Font Font { get { return font; } set { font = value; Sync(); } }
@@ -189,12 +192,9 @@ namespace TD.SandBar
 		public delegate void BeforePopupEventHandler(object sender, MenuPopupEventArgs e);
 		public event BeforePopupEventHandler BeforePopup;
 		private bool check;
-		private Shortcut shortcut;
 
 		public ToolbarItemBaseCollection Items { get { return ItemList; } }
 		public bool Checked { get { return check; } set { check = value; Sync(); } }
-		/// <summary>Key that activates the item (through the menu bar, or a ShortcutListener).</summary>
-		public Shortcut Shortcut { get { return shortcut; } set { shortcut = value; Sync(); } }
 
 		internal void RaiseBeforePopup()
 		{
@@ -215,7 +215,6 @@ namespace TD.SandBar
 			ToolStripMenuItem m = HasView ? View as ToolStripMenuItem : null;
 			if (m == null) return;
 			m.Checked = check;
-			m.ShortcutKeys = (Keys)shortcut;
 		}
 	}
 
@@ -514,39 +513,15 @@ namespace TD.SandBar
 		internal void Add(ToolBarContainer c) { if (!containers.Contains(c)) containers.Add(c); }
 	}
 
-	/// <summary>Raises the Activate of a menu item whose Shortcut matches a key (for menus outside a menu bar).</summary>
+	/// <summary>
+	/// Raises the Activate of a menu item whose shortcut key is pressed. The program's menus give
+	/// their items no shortcut keys, so no key is taken.
+	/// </summary>
 	public class ShortcutListener : IDisposable
 	{
-		private TopLevelMenuItemBase[] table = new TopLevelMenuItemBase[0];
-		public void UpdateAcceleratorTable(TopLevelMenuItemBase[] menus) { table = menus ?? new TopLevelMenuItemBase[0]; }
-
-		/// <summary>True when a shortcut of the table matches; activate raises its item's Activate.</summary>
-		public bool ShortcutActivated(Keys keys, bool activate)
-		{
-			foreach (TopLevelMenuItemBase t in table)
-			{
-				MenuItemBase m = Find(t.Items, keys);
-				if (m == null) continue;
-				if (activate) m.RaiseActivate();
-				return true;
-			}
-			return false;
-		}
-
-		private static MenuItemBase Find(ToolbarItemBaseCollection items, Keys keys)
-		{
-			foreach (ToolbarItemBase i in items)
-			{
-				MenuItemBase m = i as MenuItemBase;
-				if (m == null || !m.Enabled || !m.Visible) continue;
-				if (m.Shortcut != Shortcut.None && (Keys)m.Shortcut == keys) return m;
-				MenuItemBase sub = Find(m.Items, keys);
-				if (sub != null) return sub;
-			}
-			return null;
-		}
-
-		public void Dispose() { table = new TopLevelMenuItemBase[0]; }
+		public void UpdateAcceleratorTable(TopLevelMenuItemBase[] menus) { }
+		public bool ShortcutActivated(Keys keys, bool activate) { return false; }
+		public void Dispose() { }
 	}
 
 	/// <summary>Colours of the bars; each renderer maps its colour scheme to a palette.</summary>
