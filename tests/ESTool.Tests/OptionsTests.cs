@@ -6,6 +6,7 @@ using ESTool;
 using Microsoft.Win32;
 using TD.SandBar;
 using Xunit;
+using static ESTool.Tests.CommunicationTests;
 
 namespace ESTool.Tests
 {
@@ -46,25 +47,6 @@ namespace ESTool.Tests
 		static void Menu(Form1 f, string item) { Get<ToolbarItemBase>(f, item).RaiseActivate(); }
 		static RendererBase BarRenderer(Form1 f) { return Get<TD.SandBar.StatusBar>(f, "statusBar1").Renderer; }
 
-		/// <summary>Runs act on the first shown dialog of type T (the modal loop fires the timer).</summary>
-		static void WhenShown<T>(Action<T> act) where T : Form
-		{
-			Timer t = new Timer();
-			t.Interval = 20;
-			t.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f is T && f.Visible)
-					{
-						t.Dispose();
-						act((T)f);
-						return;
-					}
-				}
-			};
-			t.Start();
-		}
 
 		[Fact]
 		public void OptionsPreviewTheSchemeAndCancelRestoresIt()

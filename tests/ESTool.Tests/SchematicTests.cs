@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using ESTool;
 using TD.SandBar;
 using Xunit;
+using static ESTool.Tests.CommunicationTests;
 
 namespace ESTool.Tests
 {
@@ -39,25 +40,6 @@ namespace ESTool.Tests
 		static void Key(Sch s, Keys k) { typeof(Control).GetMethod("OnKeyDown", All).Invoke(s, new object[] { new KeyEventArgs(k) }); }
 		static int X(sheet sh, int poz) { return sh.pS[poz] + sh.pS[poz + 1] * 256; }
 
-		/// <summary>Runs act on the first shown dialog of type T (the modal loop fires the timer).</summary>
-		static void WhenShown<T>(Action<T> act) where T : Form
-		{
-			Timer t = new Timer();
-			t.Interval = 20;
-			t.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f is T && f.Visible)
-					{
-						t.Stop();
-						act((T)f);
-						return;
-					}
-				}
-			};
-			t.Start();
-		}
 
 		static void TypeText(string text, bool net)
 		{
