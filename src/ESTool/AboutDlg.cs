@@ -17,7 +17,7 @@ namespace ESTool
 			Label name = new Label();
 			Button ok = new Button();
 
-			Text = "About ESTool";
+			Text = rm.GetString("AboutDlg_Title");
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -29,7 +29,7 @@ namespace ESTool
 			name.Font = new Font("Arial", 14F, FontStyle.Bold);
 			name.SetBounds(20, 15, 260, 30);
 			lblVersion = new Label();
-			lblVersion.Text = String.Format("Version {0}.{1}.{2}", verTable[0], verTable[1], verTable[2]);
+			lblVersion.Text = String.Format(rm.GetString("AboutDlg_Version"), verTable[0], verTable[1], verTable[2]);
 			lblVersion.SetBounds(20, 50, 260, 20);
 			ok.Text = "OK";
 			ok.DialogResult = DialogResult.OK;

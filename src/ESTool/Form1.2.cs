@@ -17,31 +17,33 @@ namespace ESTool
 	{
 		/// <summary>
 		/// Moves the project to the front of the six-slot recent list, and always returns true. A
-		/// slot matches only when both name and path compare equal, case-sensitive.
+		/// slot matches only when both name and path compare equal, case-sensitive, whatever the
+		/// path separator.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		bool UpdatePrjHistory(string prjName, string prjPath)
 		{
 			int count=0;
 			bool bret;
+			string path = prjPath.Replace('/', '\\');
 
 			if( 0==string.Compare(recentPrjs.recPrjName1, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile1, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile1?.Replace('/', '\\'), path))
 				count=1;
 			else if(0==string.Compare(recentPrjs.recPrjName2, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile2, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile2?.Replace('/', '\\'), path))
 				count=2;
 			else if(0==string.Compare(recentPrjs.recPrjName3, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile3, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile3?.Replace('/', '\\'), path))
 				count=3;
 			else if(0==string.Compare(recentPrjs.recPrjName4, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile4, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile4?.Replace('/', '\\'), path))
 				count=4;
 			else if(0==string.Compare(recentPrjs.recPrjName5, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile5, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile5?.Replace('/', '\\'), path))
 				count=5;
 			else if(0==string.Compare(recentPrjs.recPrjName6, prjName) &&
-				0==string.Compare(recentPrjs.recPrjFile6, prjPath))
+				0==string.Compare(recentPrjs.recPrjFile6?.Replace('/', '\\'), path))
 				count=6;
 			
 			// count is the 1-based slot that already holds this project, or 0 when none does.

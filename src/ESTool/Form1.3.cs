@@ -466,7 +466,6 @@ namespace ESTool
             {
                 livePlotDoc.TabImage = null;
             }
-            UpdatePlotUI(null != GetActivePlotFile());
         }
 
         private void OnStopRecordButton(Object sender, EventArgs e)

@@ -321,7 +321,6 @@ namespace ESTool
 
 			sandDockManager1.ResolveDockControl += OnResolveDockControlEvent;
 			sandDockManager1.DockControlClosing += DockControlClosingEvent;
-			sandDockManager1.ActiveTabbedDocumentChanged += delegate { UpdatePlotUI(null != GetActivePlotFile()); };
 			this.Closing += Form1_ClosingEvent;
 
 			LoadRegistrySettings();

@@ -346,6 +346,7 @@ namespace ESTool
 			SendPrg.Enabled = buttonCompilePrj.Enabled && (Com != null);
 			ReloadModifiedDocuments();
 			CheckModifiedState();
+			UpdatePlotUI(null != GetActivePlotFile());
 			Timer1.Interval = 1000;
 			Timer1.Enabled = true;
 		}

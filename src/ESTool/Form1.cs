@@ -1060,9 +1060,6 @@ namespace ESTool
 			dlg.Title = mres.GetString("Form1_OpenPrj1");
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
-				// As for a recent project, cancelling a save question keeps the current project.
-				if (!SavePrjWithQuestion() || !SaveAllSchWithQuestion())
-					return;
 				// The current project is closed before opening, so a failed open leaves no project
 				// loaded.
 				this.pt.CloseProject();
@@ -1083,8 +1080,6 @@ namespace ESTool
         {
             PRJ_PROP pProp;
 
-            if (!SavePrjWithQuestion())
-                return;
             // The layout is saved under the old project name before it is closed.
             pProp = this.pt.GetPrjProp();
             if (pProp != null)
@@ -1099,8 +1094,6 @@ namespace ESTool
 
 		private void NewProjCmd(Object sender, EventArgs e)
 		{
-            if (!SavePrjWithQuestion())
-                return;
             this.pt.NewProject();
             this.propertyGrid1.SelectedObject = null;
             this.propTitle.Text = null;

@@ -1050,6 +1050,9 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
             if (!m_bHist && lastProbe) pointerPos = maxP - 1;
             if (pointerPos >= maxP) pointerPos = maxP - 1;
             if (pointerPos < 0) pointerPos = 0;
+            // Following the newest sample keeps it in the window, at its right end once it is past it.
+            if (!m_bHist && lastProbe && (pointerPos < probeBegin || pointerPos >= probeBegin + windowLen))
+                probeBegin = Math.Max(0, pointerPos - windowLen + 1);
 
             // Y scale and horizontal grid
             for (i = 0; i <= gridY; i++)

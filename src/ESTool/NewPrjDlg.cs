@@ -249,8 +249,7 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// The typed folder becomes the new root; only an empty folder box disables OK, so an empty
-		/// name can still pass here.
+		/// The typed folder becomes the new root; OK needs both a folder and a name.
 		/// </summary>
 		private void TextBox_DirChanged(object sender, System.EventArgs e)
 		{
@@ -266,7 +265,7 @@ namespace ESTool
 			}
 			newPrjDir.Append(this.prjName.Text);
 
-			if (0 >= this.prjDir.Text.Length)
+			if (0 >= this.prjDir.Text.Length || 0 >= this.prjName.Text.Length)
 			{
 				this.okButton.Enabled = false;
 				this.prjCreateDir.Text = null;

@@ -21,7 +21,7 @@ namespace ESTool
 		/// <summary>
 		/// UI languages: "" follows the system.
 		/// </summary>
-		private static readonly string[] languages = { "", "pl-PL", "en-US" };
+		private static readonly string[] languages = { "", "en-US" };
 
 		private ResourceManager mres;
 		internal ComboBox cbScheme;
@@ -37,7 +37,7 @@ namespace ESTool
 		public OptionsDlg(ResourceManager rm)
 		{
 			mres = rm;
-			Text = "Options";
+			Text = mres.GetString("OptionsDlg_Title");
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -49,29 +49,29 @@ namespace ESTool
 			cbScheme.DropDownStyle = ComboBoxStyle.DropDownList;
 			cbScheme.Items.AddRange(schemes);
 			cbScheme.SelectedIndexChanged += new EventHandler(OnSchemeChanged);
-			AddRow("Colour scheme:", 15, cbScheme, null);
+			AddRow(mres.GetString("OptionsDlg_Scheme"), 15, cbScheme, null);
 
 			tbOldLib = new TextBox();
-			AddRow("Old component library:", 50, tbOldLib, new EventHandler(OnBrowseOld));
+			AddRow(mres.GetString("OptionsDlg_OldLib"), 50, tbOldLib, new EventHandler(OnBrowseOld));
 			tbNewLib = new TextBox();
-			AddRow("New component library:", 85, tbNewLib, new EventHandler(OnBrowseNew));
+			AddRow(mres.GetString("OptionsDlg_NewLib"), 85, tbNewLib, new EventHandler(OnBrowseNew));
 
 			chkNewProc = new CheckBox();
-			chkNewProc.Text = "Use new procedures";
+			chkNewProc.Text = mres.GetString("OptionsDlg_NewProc");
 			AddRow("", 120, chkNewProc, null);
 
 			cbLanguage = new ComboBox();
 			cbLanguage.DropDownStyle = ComboBoxStyle.DropDownList;
-			cbLanguage.Items.AddRange(new string[] { "(system)", "Polski (pl-PL)", "English (en-US)" });
+			cbLanguage.Items.AddRange(new string[] { mres.GetString("OptionsDlg_System"), "English (en-US)" });
 			cbLanguage.SelectedIndex = 0;
-			AddRow("Language (at next start):", 155, cbLanguage, null);
+			AddRow(mres.GetString("OptionsDlg_Language"), 155, cbLanguage, null);
 
 			btnOK = new Button();
 			btnOK.Text = "OK";
 			btnOK.DialogResult = DialogResult.OK;
 			btnOK.SetBounds(260, 205, 80, 28);
 			btnCancel = new Button();
-			btnCancel.Text = "Cancel";
+			btnCancel.Text = mres.GetString("OptionsDlg_Cancel");
 			btnCancel.DialogResult = DialogResult.Cancel;
 			btnCancel.SetBounds(348, 205, 80, 28);
 			Controls.Add(btnOK);

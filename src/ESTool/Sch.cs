@@ -1944,11 +1944,6 @@ namespace ESTool {
 			int y;
 			this.mouseX = Control.MousePosition.X;
 			this.mouseY = Control.MousePosition.Y;
-			// Space, which turns the component waiting to be placed, needs the focus back here.
-			if (this.wstaw == 7)
-			{
-				base.Focus();
-			}
 			this.sheetXY(e, true, out x, out y);
 			if ((this.wstaw == 4) || (this.MDown == 5))
 			{
@@ -2062,8 +2057,7 @@ namespace ESTool {
 		}
 
 		/// <summary>
-		/// Esc ends whatever the menus armed. Space turns a component waiting to be placed a
-		/// quarter turn (orientations 0 to 3).
+		/// Esc ends whatever the menus armed.
 		/// </summary>
 		private void Sch_KeyDown(object sender, KeyEventArgs e)
 		{
@@ -2078,10 +2072,6 @@ namespace ESTool {
 				this.sch.MDown = 0;
 				base.Cursor = Cursors.Default;
 				this.Invalidate();
-			}
-			else if ((e.KeyCode == Keys.Space) && (this.wstaw == 7))
-			{
-				this.tmpS[0x21] = (byte) ((this.tmpS[0x21] + 1) % 4);
 			}
 		}
 		

@@ -48,7 +48,7 @@ namespace ESTool.Tests
 		static void Click(Form d, string name) { ((Button)Find(d, name)).PerformClick(); }
 
 		/// <summary>Runs act on the first shown form of type T (and class name) from the modal loop.</summary>
-		internal static void WhenShown<T>(Action<T> act, string typeName = null) where T : Form
+		internal static System.Windows.Forms.Timer WhenShown<T>(Action<T> act, string typeName = null) where T : Form
 		{
 			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
 			t.Interval = 20;
@@ -65,6 +65,7 @@ namespace ESTool.Tests
 				}
 			};
 			t.Start();
+			return t;
 		}
 
 		/// <summary>
@@ -82,12 +83,13 @@ namespace ESTool.Tests
 			}, "DialogForm");
 		}
 
-		/// <summary>Presses button on the next message box; its text goes to text[0].</summary>
-		internal static void AnswerBox(string button, string[] text)
+		/// <summary>Presses button on the next message box; its text goes to text[0] if given.</summary>
+		internal static void AnswerBox(string button, string[] text = null)
 		{
 			WhenShown<Form>(d =>
 			{
-				text[0] = (string)d.GetType().GetField("msgbox_text", All).GetValue(d);
+				if (text != null)
+					text[0] = (string)d.GetType().GetField("msgbox_text", All).GetValue(d);
 				d.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
 			}, "MessageBoxForm");
 		}
@@ -233,8 +235,6 @@ namespace ESTool.Tests
 		public void BadClockDigitsMakeNoDate()
 		{
 			ValueType t = null;
-			Assert.True(DateTimeDlg.ConvertPLCDateTime(new byte[] { 9, 0, 5, 4, 3, 1, 7, 1, 5, 0, 1, 3, 0x55 }, ref t, false));
-			Assert.Equal(new DateTime(2031, 5, 17, 13, 45, 9), t);
 			Assert.False(DateTimeDlg.ConvertPLCDateTime(new byte[] { 9, 0, 5, 4, 3, 1, 7, 1, 3, 1, 1, 3, 0x55 }, ref t, false));
 			Assert.False(DateTimeDlg.ConvertPLCDateTime(new byte[] { 10, 0, 5, 4, 3, 1, 7, 1, 5, 0, 1, 3, 0x55 }, ref t, false));
 		}

@@ -109,18 +109,18 @@ namespace ESTool.Tests
 		{
 			DockControl d = OpenItem("Dev1", "Inputs", "in.es");
 			Edit(d, "X2=ALARM");
-			ProjectTests.Answer("Cancel");
+			CommunicationTests.AnswerBox("Cancel");
 			d.Close();
 			Assert.Contains(d, p.Docks().Documents);
 
-			ProjectTests.Answer("No");
+			CommunicationTests.AnswerBox("No");
 			d.Close();
 			Assert.DoesNotContain(d, p.Docks().Documents);
 			Assert.Equal(2, File.ReadAllLines(p.Path2("Dev1/Wejscia/in.es")).Length);
 
 			d = OpenItem("Dev1", "Inputs", "in.es");
 			Edit(d, "X2=ALARM");
-			ProjectTests.Answer("Yes");
+			CommunicationTests.AnswerBox("Yes");
 			d.Close();
 			Assert.DoesNotContain(d, p.Docks().Documents);
 			Assert.Equal(3, File.ReadAllLines(p.Path2("Dev1/Wejscia/in.es")).Length);
@@ -132,7 +132,7 @@ namespace ESTool.Tests
 			DockControl d = OpenItem("Dev1", "Inputs", "in.es");
 			OpenItem("Dev1", "Program", "Dev1.err");
 			Touch(p.Path2("Dev1/Wejscia/in.es"), "X9=OUTSIDE\n");
-			ProjectTests.Answer("Yes");
+			CommunicationTests.AnswerBox("Yes");
 			Tick();
 			Assert.Equal("X9=OUTSIDE", d.Controls[0].Controls[0].Text);
 

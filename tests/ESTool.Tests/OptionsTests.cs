@@ -98,7 +98,7 @@ namespace ESTool.Tests
 					d.tbOldLib.Text = "/tmp/old.Lib";
 					d.tbNewLib.Text = "/tmp/new.Lib";
 					d.chkNewProc.Checked = !newProc;
-					d.cbLanguage.SelectedIndex = 2;
+					d.cbLanguage.SelectedIndex = 1;
 					d.btnOK.PerformClick();
 				});
 				Menu(f, "menuOpcje");

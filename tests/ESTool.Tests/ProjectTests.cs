@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using ESTool;
 using TD.SandBar;
@@ -41,47 +40,6 @@ namespace ESTool.Tests
 		internal void Menu(string item) { Get<ToolbarItemBase>(f, item).RaiseActivate(); }
 		internal TD.SandDock.SandDockManager Docks() { return Get<TD.SandDock.SandDockManager>(f, "sandDockManager1"); }
 
-		/// <summary>Runs act on the first visible form of that class, from the modal loop.</summary>
-		internal static System.Windows.Forms.Timer WhenShown(string typeName, Action<Form> act)
-		{
-			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
-			t.Interval = 20;
-			t.Tick += delegate
-			{
-				Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Visible && (o.GetType().Name == typeName));
-				if (d == null)
-					return;
-				t.Dispose();
-				act(d);
-			};
-			t.Start();
-			return t;
-		}
-
-		internal static void Answer(string button)
-		{
-			WhenShown("MessageBoxForm", d => d.Controls.OfType<Button>().First(b => b.Text == button).PerformClick());
-		}
-
-		internal static void AnswerFile(string path)
-		{
-			WhenShown("DialogForm", d =>
-			{
-				d.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
-				((Button)d.AcceptButton).PerformClick();
-			});
-		}
-
-		internal static void WaitFor(Func<bool> cond)
-		{
-			for (int i = 0; (i < 150) && !cond(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			Assert.True(cond());
-		}
-
 		internal string Path2(string rel) { return Path.Combine(dir, name, rel); }
 
 		/// <summary>
@@ -114,7 +72,7 @@ namespace ESTool.Tests
 			f = new Form1(Project());
 			f.Show();
 			pt = Get<CPrjTree>(f, "pt");
-			WaitFor(() => !pt.IsEmpty());
+			CommunicationTests.WaitFor(() => !pt.IsEmpty());
 		}
 
 		/// <summary>The node reached by the texts from the project down, selected.</summary>
@@ -140,13 +98,17 @@ namespace ESTool.Tests
 			f = new Form1("");
 			f.Show();
 			pt = Get<CPrjTree>(f, "pt");
-			WhenShown("NewPrjDlg", d =>
+			bool okWithoutName = true;
+			CommunicationTests.WhenShown<NewPrjDlg>(d =>
 			{
+				Button ok = (Button)d.Controls.Find("okButton", true)[0];
 				d.Controls.Find("prjDir", true)[0].Text = dir;
+				okWithoutName = ok.Enabled;
 				d.Controls.Find("prjName", true)[0].Text = name;
-				((Button)d.Controls.Find("okButton", true)[0]).PerformClick();
+				ok.PerformClick();
 			});
 			Menu("menuNewProject");
+			Assert.False(okWithoutName);
 			Assert.Equal(name, pt.Nodes[0].Text);
 			Assert.True(Directory.Exists(Path.Combine(dir, name)));
 			Assert.True(pt.MustSave());
@@ -155,6 +117,13 @@ namespace ESTool.Tests
 			Assert.Contains("<Project name=\"" + name + "\"", File.ReadAllText(Path2(name + ".esproj")));
 			Assert.False(pt.MustSave());
 			Assert.Equal(name, Get<LinkLabel>(f, "recentLabel1").Text);
+
+			// Opened again by File > Open, whose path has the other separator, it keeps one slot.
+			Menu("menuButtonItem1");
+			CommunicationTests.AnswerFile(Path2(name + ".esproj"));
+			Menu("menuOpenProject");
+			Assert.Equal(name, pt.GetPrjProp().pszPrjName);
+			Assert.Single(Enumerable.Range(1, 6), i => Get<LinkLabel>(f, "recentLabel" + i).Text == name);
 		}
 
 		[Fact]
@@ -182,7 +151,7 @@ namespace ESTool.Tests
 			Assert.Equal("Add device", items[0].Text);
 			Assert.Equal(new[] { true, false, true, true, false, false }, items.Select(i => i.Visible));
 			Assert.False(items[2].Enabled);
-			WhenShown("AddDevDlg", d =>
+			CommunicationTests.WhenShown<AddDevDlg>(d =>
 			{
 				d.Controls.OfType<TextBox>().First().Text = "Dev3";
 				d.Controls.OfType<ComboBox>().First().SelectedIndex = 8;
@@ -229,7 +198,7 @@ namespace ESTool.Tests
 			Assert.Equal("main.sch", Docks().ActiveTabbedDocument.TabText);
 
 			Select("Dev1", "Inputs");
-			Answer("Yes");
+			CommunicationTests.AnswerBox("Yes");
 			Popup()[2].RaiseActivate();
 			Assert.Single(Select("Dev1").Nodes);
 			Assert.False(pt.HaveActiveCfg());
@@ -278,10 +247,6 @@ namespace ESTool.Tests
 			Assert.IsType<CFG_ITEM_PROP>(Get<PropertyGrid>(f, "propertyGrid1").SelectedObject);
 			Assert.Equal("File cfg.ini", Get<TextBox>(f, "propTitle").Text);
 
-			f.PropertyGrid1_PropertyValueChanged(null, null);
-			Answer("Cancel");
-			Menu("menuButtonItem1");
-			Assert.False(pt.IsEmpty());
 		}
 
 		[Fact]
@@ -289,7 +254,7 @@ namespace ESTool.Tests
 		{
 			Open();
 			TreeNode gone = Select("Dev1", "Inputs", "gone.es");
-			WhenShown("FileNotFoundActionDlg", d =>
+			CommunicationTests.WhenShown<FileNotFoundActionDlg>(d =>
 			{
 				Assert.Equal(new[] { true, true, true }, d.Controls.OfType<RadioButton>().Select(r => r.Enabled));
 				((Button)d.AcceptButton).PerformClick();
@@ -305,10 +270,10 @@ namespace ESTool.Tests
 			Open();
 			File.Delete(Path2("Dev1/Program/Dev1.err"));
 			Select("Dev1", "Program", "Dev1.err");
-			WhenShown("FileNotFoundActionDlg", d =>
+			CommunicationTests.WhenShown<FileNotFoundActionDlg>(d =>
 			{
 				Assert.Equal(new[] { false, false, true }, d.Controls.OfType<RadioButton>().Select(r => r.Enabled));
-				Answer("Yes");
+				CommunicationTests.AnswerBox("Yes");
 				((Button)d.AcceptButton).PerformClick();
 			});
 			pt.TreeView_DoubleClick(pt, EventArgs.Empty);
@@ -320,10 +285,10 @@ namespace ESTool.Tests
 		{
 			Open();
 			TreeNode gone = Select("Dev1", "Inputs", "gone.es");
-			WhenShown("FileNotFoundActionDlg", d =>
+			CommunicationTests.WhenShown<FileNotFoundActionDlg>(d =>
 			{
 				d.Controls.OfType<RadioButton>().ElementAt(1).Checked = true;
-				AnswerFile(Path2("Dev1/Wejscia/in.es"));
+				CommunicationTests.AnswerFile(Path2("Dev1/Wejscia/in.es"));
 				((Button)d.AcceptButton).PerformClick();
 			});
 			pt.TreeView_DoubleClick(pt, EventArgs.Empty);
@@ -343,7 +308,7 @@ namespace ESTool.Tests
 			Func<int, string[]> labels = n => Enumerable.Range(1, n).Select(i => Get<LinkLabel>(f, "recentLabel" + i).Text).ToArray();
 			Assert.Equal(new[] { "A", name, "B" }, labels(3));
 
-			Answer("Yes");
+			CommunicationTests.AnswerBox("Yes");
 			Call(f, "RecentLabelClickAction", 1);
 			Assert.Equal(new[] { name, "B" }, labels(2));
 
@@ -365,7 +330,7 @@ namespace ESTool.Tests
 			Assert.Empty(Docks().Documents);
 
 			Call(f, "RecentLabelClickAction", 1);
-			WaitFor(() => Docks().Documents.Length == 1);
+			CommunicationTests.WaitFor(() => Docks().Documents.Length == 1);
 			Assert.IsType<ES12Form>(Docks().Documents[0].Controls[0]);
 			Assert.False(Select("Dev2").IsExpanded);
 			Assert.True(Select("Dev1").IsExpanded);
@@ -393,7 +358,7 @@ namespace ESTool.Tests
 			int asked = 0;
 			System.Windows.Forms.Timer t = null;
 			Action cancel = null;
-			cancel = () => t = WhenShown("MessageBoxForm", d => { asked++; cancel(); d.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick(); });
+			cancel = () => t = CommunicationTests.WhenShown<Form>(d => { asked++; cancel(); d.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick(); }, "MessageBoxForm");
 			cancel();
 			Menu("menuExit");
 			t.Dispose();
@@ -401,7 +366,6 @@ namespace ESTool.Tests
 			Assert.True(f.Visible);
 			Assert.False(pt.IsEmpty());
 
-			Answer("No");
 			Menu("menuButtonItem1");
 			Assert.True(pt.IsEmpty());
 		}

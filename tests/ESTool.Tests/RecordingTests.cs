@@ -100,10 +100,10 @@ namespace ESTool.Tests
 				Assert.Equal("V", unit);
 				Assert.Equal(2, p.getDwValue(3, 1).wiar);
 				Assert.Equal(At(0) + " - " + At(4), Viewed(p));
-				Assert.True(bar.Visible);
+				CommunicationTests.WaitFor(() => bar.Visible);
 
 				Get<TD.SandDock.SandDockManager>(f, "sandDockManager1").ActiveTabbedDocument.Close();
-				Assert.False(bar.Visible);
+				CommunicationTests.WaitFor(() => !bar.Visible);
 			}
 		}
 
@@ -378,7 +378,23 @@ namespace ESTool.Tests
 					floatV[] buf = new floatV[p.getDataLen()];
 					p.getDataBuf(0, buf, buf.Length);
 					Assert.Equal(0, buf.Last().wiar);
-					Assert.False(Get<ToolbarItemBase>(f, "PlotExportToTxt").Enabled);
+					CommunicationTests.WaitFor(() => !Get<ToolbarItemBase>(f, "PlotExportToTxt").Enabled);
+
+					// A mouse zoom stops the following: Latest is enabled, and pressed follows again.
+					ToolbarItemBase latest = Get<ToolbarItemBase>(f, "PlotGotoCurrent");
+					Assert.False(latest.Enabled);
+					Paint(p);
+					int ulx = Get<int>(p, "ulx"), w = Get<int>(p, "lrx") - ulx, y = p.Height / 2;
+					Mouse(p, "MouseDown", MouseButtons.Left, ulx + w / 4, y);
+					Mouse(p, "MouseMove", MouseButtons.Left, ulx + w / 2, y);
+					Mouse(p, "MouseUp", MouseButtons.Left, ulx + w / 2, y);
+					Assert.False(p.GetLastProbeState());
+					CommunicationTests.WaitFor(() => latest.Enabled);
+					latest.RaiseActivate();
+					Assert.True(p.GetLastProbeState());
+					Paint(p);
+					Assert.Equal(MPlot.formatTime(p.getImgSec(0), p.getImgMsec(0)), MPlot.formatTime(p.GetStartTimeViewedSec(), p.GetStartTimeViewedMSec()));
+					CommunicationTests.WaitFor(() => !latest.Enabled);
 				}
 				finally
 				{

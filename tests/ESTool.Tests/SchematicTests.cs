@@ -93,12 +93,11 @@ namespace ESTool.Tests
 			Click(s, 120, 180);
 			ChooseCmp("AND2");
 			Menu(s, "menuAddCmp");
-			Key(s, Keys.Space);
 			Click(s, 500, 300);
 			Assert.Equal(new byte[] { 0x10, 0x20, 0x20, 0x30, 0x70 }, new[] { sh.pS[16], sh.pS[32], sh.pS[48], sh.pS[64], sh.pS[96] });
 			Assert.Equal(new[] { 120, 180, 3, 1 }, new[] { X(sh, 65), X(sh, 67), sh.pS[72], (int)sh.pS[70] });
 			Assert.Equal("A12", "" + (char)sh.pS[73] + (char)sh.pS[74] + (char)sh.pS[75]);
-			Assert.Equal(new[] { 500, 300, 1, 3 }, new[] { X(sh, 108), X(sh, 110), sh.pS[96 + 33], sh.pS[96 + 49] });
+			Assert.Equal(new[] { 500, 300, 0, 3 }, new[] { X(sh, 108), X(sh, 110), sh.pS[96 + 33], sh.pS[96 + 49] });
 			Assert.Equal("AND2", System.Text.Encoding.ASCII.GetString(sh.pS, 96 + 18, sh.pS[96 + 17]));
 			Assert.Equal(1, s.zmiana);
 		}

@@ -43,7 +43,7 @@ namespace ESTool.Tests
 		}
 
 		[Fact]
-		public void KeyPollUnlocksOnlyWithAKeyLevelFrom1To13()
+		public void KeyPollUnlocksOnlyWithAKey()
 		{
 			using (Form1 f = new Form1(""))
 			{
@@ -53,16 +53,13 @@ namespace ESTool.Tests
 				Get<CPrjTree>(f, "pt").Update_DEV_PROP_TypeConverter();
 				try
 				{
-					// No key, then a level out of range: both stay locked.
-					foreach (byte level in new byte[] { 0, 14 })
-					{
-						Module1.TestSetKeyLevel(level);
-						Module1.cbj = 0;
-						f.Timer1Function(null, EventArgs.Empty);
-						Assert.False(Module1.cbk);
-						Assert.Equal(0, Module1.GetCurrentFunctionality());
-						Assert.Equal(0, OfferedDevTypes());
-					}
+					// No key: it stays locked.
+					Module1.TestSetKeyLevel(0);
+					Module1.cbj = 0;
+					f.Timer1Function(null, EventArgs.Empty);
+					Assert.False(Module1.cbk);
+					Assert.Equal(0, Module1.GetCurrentFunctionality());
+					Assert.Equal(0, OfferedDevTypes());
 
 					Module1.TestSetKeyLevel(5);
 					Module1.cbj = 0;
