@@ -24,6 +24,15 @@ namespace ESTool.Tests
 
 		public CommunicationTests() { Directory.CreateDirectory(dir); }
 
+		/// <summary>Locks the program again, as at a start without a key.</summary>
+		internal static void Lock()
+		{
+			Module1.TestSetKeyLevel(0);
+			Module1.SetCurrentFunctionality(0);
+			Module1.cbk = false;
+			Module1.cbj = 0;
+		}
+
 		public void Dispose()
 		{
 			if (form != null)
@@ -31,10 +40,7 @@ namespace ESTool.Tests
 				form.GetType().GetMethod("DisconnectDev", All).Invoke(form, null);
 				form.Dispose();
 			}
-			Module1.TestSetKeyLevel(0);
-			Module1.SetCurrentFunctionality(0);
-			Module1.cbk = false;
-			Module1.cbj = 0;
+			Lock();
 			PlcDevice.Open("COM1").PowerOn = true;
 			try { Directory.Delete(dir, true); } catch (IOException) { }
 		}

@@ -39,10 +39,7 @@ namespace ESTool.Tests
 		{
 			f.GetType().GetMethod("DisconnectDev", All).Invoke(f, null);
 			f.Dispose();
-			Module1.TestSetKeyLevel(0);
-			Module1.SetCurrentFunctionality(0);
-			Module1.cbk = false;
-			Module1.cbj = 0;
+			CommunicationTests.Lock();
 			try { Directory.Delete(dir, true); } catch (IOException) { }
 		}
 

@@ -340,10 +340,7 @@ namespace ESTool.Tests
 		static void Disconnect(Form1 f)
 		{
 			Call(f, "DisconnectDev");
-			Module1.TestSetKeyLevel(0);
-			Module1.SetCurrentFunctionality(0);
-			Module1.cbk = false;
-			Module1.cbj = 0;
+			CommunicationTests.Lock();
 		}
 
 		/// <summary>Waits until the controller's poll has added n samples, just after one was added.</summary>

@@ -70,10 +70,7 @@ namespace ESTool.Tests
 				}
 				finally
 				{
-					Module1.TestSetKeyLevel(0);
-					Module1.SetCurrentFunctionality(0);
-					Module1.cbk = false;
-					Module1.cbj = 0;
+					CommunicationTests.Lock();
 					Get<CPrjTree>(f, "pt").Update_DEV_PROP_TypeConverter();
 				}
 			}
