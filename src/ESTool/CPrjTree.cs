@@ -1219,7 +1219,7 @@ namespace ESTool
         /// commands of the selected device. Returns false when the selection is not a device. Entry
         /// 1 adds a program. It is hidden for device type 10 and disabled once the device already
         /// has an iCfgType 1 child. Entry 2 is shown only for device types 8 and 10 and is disabled
-        /// once an iCfgType 2 child exists. s2 is left untouched for other types.
+        /// once an iCfgType 2 or 3 child exists. s2 is left untouched for other types.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool CheckCfgState(int iDevType, bool* bVis1, 
@@ -1294,7 +1294,7 @@ namespace ESTool
                 if(cp.iCfgType == 1)
                     bUsed = false;
   
-                if(cp.iCfgType == 2)
+                if(cp.iCfgType == 2 || cp.iCfgType == 3)
                     bEns = false;
             }
             *bVis1 = bVisPrg;

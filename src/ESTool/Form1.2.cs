@@ -277,6 +277,8 @@ namespace ESTool
 					// After a removal nothing is opened, so the current project stays loaded.
 					return;
 				}
+				// A kept entry is not opened either.
+				return;
 			}
 			// Both save prompts come before CloseProject, so cancelling either one leaves the
 			// current project and its sheets open and unchanged.
@@ -624,9 +626,15 @@ namespace ESTool
 			parentDir=dirInfo.Parent.FullName;
 			layout_xml = this.sandDockManager1.GetLayout();
 			sw = new StreamWriter(string.Format("{0}\\{1}_layout.xml", parentDir, name));
-			sw.WriteLine(layout_xml);
-			sw.Flush();
-			sw.Close();
+			try
+			{
+				sw.WriteLine(layout_xml);
+				sw.Flush();
+			}
+			finally
+			{
+				sw.Close();
+			}
 			if (!this.pt.IsEmpty())
 				pt.SaveLayout(string.Format("{0}\\{1}_prj_layout.xml", parentDir, name));
 			// The additional info is written with the same folder and name. Loading reads it first
@@ -657,9 +665,15 @@ namespace ESTool
 			if(bFileExists)
 			{
 				sr = new StreamReader(string.Format("{0}\\{1}_layout.xml", parentDir, name));
-				layout_xml=sr.ReadToEnd();
-				this.sandDockManager1.SetLayout(layout_xml);
-				sr.Close();
+				try
+				{
+					layout_xml=sr.ReadToEnd();
+					this.sandDockManager1.SetLayout(layout_xml);
+				}
+				finally
+				{
+					sr.Close();
+				}
 				if (!this.pt.IsEmpty())
 					pt.LoadLayout(string.Format("{0}\\{1}_prj_layout.xml", parentDir, name));
 			}

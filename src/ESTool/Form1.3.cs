@@ -403,9 +403,8 @@ namespace ESTool
                     fi = new FileInfo(szFile);
                     if (fi.Exists)
                     {
-                        // The extension check is ordinal and case-sensitive, so ".ESPROJ" is not
-                        // opened.
-                        if (0 == string.Compare(fi.Extension, ".esproj"))
+                        // The extension check ignores case, so ".ESPROJ" is opened too.
+                        if (0 == string.Compare(fi.Extension, ".esproj", true))
                         {
                             if (pt.OpenProject(szFile))
                             {

@@ -422,6 +422,9 @@ namespace ESTool
 
 			szOldLibFileName = key.GetValue("OldLibFileName", "") as string;
 
+			key.Close();
+			eSToolKey.Close();
+			eSKey.Close();
 			retVal = true;
 
 			return (retVal);
@@ -445,6 +448,9 @@ namespace ESTool
 			key.SetValue("OldLibFileName", szOldLibFileName);
 			key.SetValue("UseNewProc", Convert.ToString(bUseNewProc));
 
+			key.Close();
+			eSToolKey.Close();
+			eSKey.Close();
 			retVal = true;
 
 			return (retVal);
@@ -466,6 +472,9 @@ namespace ESTool
 
 			key.SetValue("UILanguage", szUILanguage);
 
+			key.Close();
+			eSToolKey.Close();
+			eSKey.Close();
 			retVal = true;
 
 			return (retVal);
@@ -498,6 +507,9 @@ namespace ESTool
 			key.SetValue("RecentProjectName6", recentPrjs.recPrjName6);
 			key.SetValue("RecentProjectFile6", recentPrjs.recPrjFile6);
 
+			key.Close();
+			eSToolKey.Close();
+			eSKey.Close();
 			retVal = true;
 
 			return (retVal);
@@ -519,6 +531,9 @@ namespace ESTool
 
 			key.SetValue("RendererType", String.Format("{0}",iCurrentRendererType));
 
+			key.Close();
+			eSToolKey.Close();
+			eSKey.Close();
 			retVal = true;
 
 			return (retVal);

@@ -51,9 +51,8 @@ namespace ESTool {
                 if (null == c) continue;
     
                 CTRL_PROP cp = (c.Tag as CTRL_PROP);
-                // As in CheckModifiedOutside, an untagged first control ends the search with
-                // false, and the file will be opened again in a new tab.
-                if (null == cp) return false;
+                // An untagged first control, as a plot's, names no file and is passed over.
+                if (null == cp) continue;
 
                 // String.Compare here is case-sensitive, so the same path written with different
                 // letter case is not recognised as already open.
@@ -231,6 +230,7 @@ namespace ESTool {
             cpRoot.filename = filename;
             System.IntPtr pSZ = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(filename);
             cpRoot.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(pSZ);
             sch.Tag = cpRoot;
 
             tDoc.Font = this.tabFont;
@@ -263,6 +263,7 @@ namespace ESTool {
             try {
                 es12 = new ES12Form(filename, bCreateNewFile, this.mres);
                 if (0 != es12.GetErrorValue()) {
+                    es12.Dispose();
                     return false;
                 }
                 tDoc = new TD.SandDock.TabbedDocument(this.sandDockManager1, es12, APLib.GetShortFileName(filename));
@@ -284,6 +285,7 @@ namespace ESTool {
                 // check can compare against.
                 System.IntPtr pSZ = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(filename);
                 cpRoot.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pSZ);
                 es12.Tag = cpRoot;
 
                 tDoc.Font = this.tabFont;
@@ -321,6 +323,7 @@ namespace ESTool {
             try {
                 es03f = new ES03Form(filename, bCreateNewFile, this.mres);
                 if (0 != es03f.GetErrorValue()) {
+                    es03f.Dispose();
                     return false;
                 }
 
@@ -339,6 +342,7 @@ namespace ESTool {
                 cpRoot.filename = filename;
                 System.IntPtr pSZ = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(filename);
                 cpRoot.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pSZ);
                 es03f.Tag = cpRoot;
 
                 tabINI.Font = this.tabFont;
@@ -480,6 +484,7 @@ namespace ESTool {
             cpRoot.filename = filename;
             System.IntPtr pSZ = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(filename);
             cpRoot.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(pSZ);
             rt.Tag = cpRoot;
 
             // A padding of 4 leaves a margin between the tab border and the text.

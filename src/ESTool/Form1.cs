@@ -546,6 +546,7 @@ namespace ESTool
             sch = null;
 
             string pszFile;
+            IntPtr pSZ;
             ctrlDlgProps = null;
             ctrlDlgProps2 = null;
             ctrlDlgProps3 = null;
@@ -607,7 +608,9 @@ namespace ESTool
                                     // The stored modify time is refreshed right after saving so
                                     // ReloadModifiedDocuments does not treat our own write as an
                                     // outside change.
-                                    ctrlDlgProps3.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps3.filename).ToPointer());
+                                    pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps3.filename);
+                                    ctrlDlgProps3.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                                    Marshal.FreeHGlobal(pSZ);
                                 }
                             }
                         }
@@ -624,7 +627,9 @@ namespace ESTool
                             ctrlDlgProps2 = es12Cfg.Tag as CTRL_PROP;
                             if (ctrlDlgProps2 != null)
                             {
-                                ctrlDlgProps2.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps2.filename).ToPointer());
+                                pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps2.filename);
+                                ctrlDlgProps2.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                                Marshal.FreeHGlobal(pSZ);
                             }
                         }
                     }
@@ -640,7 +645,9 @@ namespace ESTool
                         ctrlDlgProps2 = es03Cfg.Tag as CTRL_PROP;
                         if (ctrlDlgProps2 != null)
                         {
-                            ctrlDlgProps2.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps2.filename).ToPointer());
+                            pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps2.filename);
+                            ctrlDlgProps2.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                            Marshal.FreeHGlobal(pSZ);
                         }
                     }
                 }
@@ -728,6 +735,7 @@ namespace ESTool
             long shCurFileModifyTime;
             Point scollPos;
             long filetime1;
+            IntPtr pSZ;
 
             string strText = null;
             control = null;
@@ -763,7 +771,9 @@ namespace ESTool
                     ctrlDlgProps = sch.Tag as CTRL_PROP;
                     if (ctrlDlgProps != null)
                     {
-                        shCurFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                        pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                        shCurFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                        Marshal.FreeHGlobal(pSZ);
                         // Any difference from the stored time, newer or older, counts as an
                         // outside change.
                         if (shCurFileModifyTime != ctrlDlgProps.shFileModifyTime)
@@ -784,7 +794,9 @@ namespace ESTool
                     ctrlDlgProps = es12Cfg.Tag as CTRL_PROP;
                     if (ctrlDlgProps != null)
                     {
-                        shCurFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                        pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                        shCurFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                        Marshal.FreeHGlobal(pSZ);
                         if (shCurFileModifyTime != ctrlDlgProps.shFileModifyTime)
                         {
                             ctrlDlgProps.shFileModifyTime = shCurFileModifyTime;
@@ -801,7 +813,9 @@ namespace ESTool
                     ctrlDlgProps = richText.Tag as CTRL_PROP;
                     if (ctrlDlgProps != null)
                     {
-                        filetime1 = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                        pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                        filetime1 = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                        Marshal.FreeHGlobal(pSZ);
                         if (filetime1 != ctrlDlgProps.shFileModifyTime)
                         {
                             ctrlDlgProps.shFileModifyTime = filetime1;
@@ -822,7 +836,8 @@ namespace ESTool
                             }
                             catch (System.Exception)
                             {
-                                //Do nothing !
+                                // The file could not be read now; the next pass tries again.
+                                ctrlDlgProps.shFileModifyTime = 0;
                             }
                         }
                     }
@@ -833,7 +848,9 @@ namespace ESTool
                     ctrlDlgProps = es03Cfg.Tag as CTRL_PROP;
                     if (ctrlDlgProps != null)
                     {
-                        filetime1 = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                        pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                        filetime1 = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                        Marshal.FreeHGlobal(pSZ);
                         if (filetime1 != ctrlDlgProps.shFileModifyTime)
                         {
                             ctrlDlgProps.shFileModifyTime = filetime1;
@@ -915,6 +932,7 @@ namespace ESTool
             ES03Form es03 = null;
             Control.ControlCollection pOpenedControls = null;
             TD.SandDock.DockControl activeDoc = null;
+            IntPtr pSZ;
 
             pOpenedControls = null;
             control = null;
@@ -945,7 +963,9 @@ namespace ESTool
                             ctrlDlgProps = sch.Tag as CTRL_PROP;
                             if (ctrlDlgProps != null)
                             {
-                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                                pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                                Marshal.FreeHGlobal(pSZ);
                             }
                         }
                     }
@@ -958,7 +978,9 @@ namespace ESTool
                             ctrlDlgProps = es12.Tag as CTRL_PROP;
                             if (ctrlDlgProps != null)
                             {
-                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                                pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                                Marshal.FreeHGlobal(pSZ);
                             }
                         }
                     }
@@ -971,7 +993,9 @@ namespace ESTool
                             ctrlDlgProps = es03.Tag as CTRL_PROP;
                             if (ctrlDlgProps != null)
                             {
-                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename).ToPointer());
+                                pSZ = Marshal.StringToHGlobalAnsi(ctrlDlgProps.filename);
+                                ctrlDlgProps.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+                                Marshal.FreeHGlobal(pSZ);
                             }
                         }
                     }
@@ -1301,7 +1325,9 @@ namespace ESTool
         private void PrintPageHandler(Object sender, System.Drawing.Printing.PrintPageEventArgs ev)
         {
             Rectangle marginBounds = ev.PageBounds;
-            gpsch.PrintSheet(ev.Graphics, marginBounds);
+            // A document that is not a schematic leaves its page blank.
+            if (gpsch != null)
+                gpsch.PrintSheet(ev.Graphics, marginBounds);
             // gCurPagePrinted is 1-based and counts the sheet just drawn, so with 3 documents
             // pages 1, 2, 3 are printed and the third call stops.
             if (gCurPagePrinted >= gPagesToPrint)
@@ -1328,12 +1354,13 @@ namespace ESTool
 
             // Converts the 1-based page counter to the index into gdocs.
             i = gCurPagePrinted - 1;
+            gpsch = null;
             pOpenedControls = gdocs[i].Controls;
             if ((pOpenedControls != null) && (pOpenedControls.Count != 0))
             {
                 control = pOpenedControls[0];
                 // Every sheet is printed in landscape; a document whose first control is not a
-                // schematic leaves gpsch unchanged, so the previous sheet is drawn again.
+                // schematic leaves gpsch null, so its page stays blank.
                 gpdoc.DefaultPageSettings.Landscape = true;
                 if ((control != null) && (0 == string.Compare(control.Name, "Sch")))	//	Jest to widok schematu
                 {

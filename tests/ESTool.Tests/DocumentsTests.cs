@@ -139,5 +139,15 @@ namespace ESTool.Tests
 			p.Menu("menuWindowCloseAll");
 			Assert.Empty(p.Docks().Documents);
 		}
+
+		[Fact]
+		public void AFileOpenBehindARecordingTabGetsNoSecondTab()
+		{
+			using (RecordingTests r = new RecordingTests())
+				Assert.True(p.f.OpenPlot(true, r.Rgs("a.rgs", false, 5)));
+			OpenItem("Dev1", "Inputs", "in.es");
+			OpenItem("Dev1", "Inputs", "in.es");
+			Assert.Equal(2, p.Docks().Documents.Length);
+		}
 	}
 }

@@ -308,6 +308,14 @@ namespace ESTool.Tests
 			Func<int, string[]> labels = n => Enumerable.Range(1, n).Select(i => Get<LinkLabel>(f, "recentLabel" + i).Text).ToArray();
 			Assert.Equal(new[] { "A", name, "B" }, labels(3));
 
+			// No keeps the missing entry and the current project; a box shown after it is closed.
+			System.Windows.Forms.Timer later = null;
+			CommunicationTests.WhenShown<Form>(d => { later = CommunicationTests.WhenShown<Form>(e => e.Close(), "MessageBoxForm"); d.Controls.OfType<Button>().First(b => b.Text == "No").PerformClick(); }, "MessageBoxForm");
+			Call(f, "RecentLabelClickAction", 1);
+			later.Dispose();
+			Assert.Equal(name, pt.GetPrjProp()?.pszPrjName);
+			Assert.Equal(new[] { "A", name, "B" }, labels(3));
+
 			CommunicationTests.AnswerBox("Yes");
 			Call(f, "RecentLabelClickAction", 1);
 			Assert.Equal(new[] { name, "B" }, labels(2));

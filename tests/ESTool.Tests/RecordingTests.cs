@@ -49,7 +49,7 @@ namespace ESTool.Tests
 		/// analog A1 "Temp" in V (mul 2, shift 1) and two-state B1 "Pump"; packet k is at second
 		/// T0 + k and 500 ms with A1 = k and B1 = 1 for odd k.
 		/// </summary>
-		string Rgs(string name, bool old, int packets)
+		internal string Rgs(string name, bool old, int packets)
 		{
 			string file = Path.Combine(dir, name);
 			BinaryWriter w = new BinaryWriter(File.Create(file));

@@ -127,20 +127,25 @@ namespace ESTool.Tests
 				Assert.Equal(new object[] { 2, "Sch", "a.sch", 1, a, -30, -40 }, new object[] { docs.Length, docs[0].Name, docs[0].TabText, cp.filetype, cp.filename, sa.SheetXOffset, sa.SheetYOffset });
 				Assert.True(sa.UsingNewComponents && ((Library)Get(sa, "lib")).dlLib > 0);
 
+				// A text document's page stays blank.
+				string t = Path.Combine(dir, "t.txt");
+				File.WriteAllText(t, "text");
+				Assert.True(f.OpenTxtFile(t, Guid.Empty, 3, null, null));
 				PrintDocument pd = new PrintDocument();
 				TD.SandDock.DockControl[] gdocs = sdm.GetDockControls(TD.SandDock.DockSituation.Document);
 				Module1.RetrieveTabDocsOrder(gdocs);
 				Static("gdocs", gdocs);
 				Static("gpdoc", pd);
-				Static("gPagesToPrint", 2);
+				Static("gPagesToPrint", 3);
 				Static("gCurPagePrinted", 1);
 				pd.PrintPage += (PrintPageEventHandler)Delegate.CreateDelegate(typeof(PrintPageEventHandler), f, "PrintPageHandler");
 				Call(f, "PrepareSchDocumentToPrint");
-				for (int i = 0; i < 2; i++)
+				for (int i = 0; i < 3; i++)
 				{
-					int y = ((CTRL_PROP)gdocs[i].Controls[0].Tag).filename == a ? 130 : 250;
+					string file = ((CTRL_PROP)gdocs[i].Controls[0].Tag).filename;
+					int y = file == a ? 130 : 250;
 					Bitmap page = PrintPage(pd, new Rectangle(0, 0, 1000, 700));
-					Assert.True(Dark(page, 120, y) && !Dark(page, 120, 380 - y));
+					Assert.True((Dark(page, 120, y) == (file != t)) && !Dark(page, 120, 380 - y));
 				}
 			}
 		}
