@@ -228,21 +228,19 @@ namespace ESTool
             }
             else
             {
-                // DateTime.Now is read twice, so the date and time could come from different
-                // seconds if the clock passes midnight between the two reads.
+                // DateTime.Now is read once, so the date and the time come from the same reading.
                 setT = DateTime.Now;
-                setD = DateTime.Now;
+                setD = setT;
             }
             DateTime cT, cD;
             cD = new DateTime();
             cT = new DateTime();
             if (cbUTC.Checked)
             {
-                // The time and the date are converted to UTC separately. Near midnight the
-                // converted date can move to another day while the time comes from the same
-                // instant.
+                // The date is converted with the time of day of setT, so near midnight it moves
+                // to another day together with the time.
                 cT = setT.ToUniversalTime();
-                cD = setD.ToUniversalTime();
+                cD = setD.Date.Add(setT.TimeOfDay).ToUniversalTime();
             }
             else
             {

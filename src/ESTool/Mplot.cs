@@ -30,7 +30,7 @@ public partial class MPlot : System.Windows.Forms.UserControl
     private static extern IntPtr SelectObject(IntPtr hDC, IntPtr hObject);
     [DllImport("gdi32.dll", CallingConvention=CallingConvention.StdCall)]
     private static extern bool DeleteObject(IntPtr hObject);
-    private static System.Windows.Forms.Timer redrawTimer = new System.Windows.Forms.Timer();
+    private System.Windows.Forms.Timer redrawTimer = new System.Windows.Forms.Timer();
             private System.ComponentModel.Container components=null;
             private System.Resources.ResourceManager mres;
             private double maksimum;
@@ -181,8 +181,7 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
         if (this.Init(1024, bHist, fName))
             this.InitView();
 
-    // redrawTimer is static, so each new instance adds another handler to the shared timer and the
-    // interval applies to all instances.
+    // Each instance has its own redrawTimer, so stopping one plot leaves the others refreshing.
     redrawTimer.Tick += new EventHandler(RedrawTimerFunction);
     redrawTimer.Interval = 500;
     this.bLiveStarted =  false;
@@ -1177,6 +1176,8 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
         form = new System.Drawing.StringFormat();
         form.Alignment = System.Drawing.StringAlignment.Near;
         pDC.DrawString(str3.ToString(), pFont, System.Drawing.Brushes.Red, x, y, form);
+        form.Dispose();
+        pFont.Dispose();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1234,6 +1235,9 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
 
         pFont = new System.Drawing.Font("Arial", (float)(ratio * 12), FontStyle.Regular, GraphicsUnit.Pixel);
         pDC.DrawString(errText, pFont, System.Drawing.Brushes.Black, 75, 45);
+        pFont.Dispose();
+        hBrush.Dispose();
+        pPen.Dispose();
     }
 
     public void restoreFull()           // Clear probe -> rescaling to full size
@@ -1339,10 +1343,9 @@ bool bHist, string fName, System.Resources.ResourceManager rm)
 
         if (pointerPos < probeBegin)
             probeBegin = pointerPos;
-        // Keeps the pointer inside the window. This branch puts it one sample past the window's
-        // end, unlike moveRight, which subtracts windowLen - 1.
+        // Keeps the pointer inside the window, at its last sample, as moveRight does.
         if (pointerPos >= probeBegin + windowLen)
-            probeBegin = pointerPos - windowLen;
+            probeBegin = pointerPos - windowLen + 1;
 
         redraw();
     }
@@ -1674,6 +1677,7 @@ _viewBeforeProble=0;
 
                 if (segLen >= 1)
                         drawLine(pDC, pen, pTab, segLen);  
+                pen.Dispose();
 
                    }       // ciągła linia
                    break;
@@ -1709,6 +1713,8 @@ _viewBeforeProble=0;
                             pDC.DrawRectangle(mpen, xx, yy, ww, hh);
                     }                                                
                 }           // petla po punktach danych               
+                mpen.Dispose();
+                sBrush.Dispose();
         }
                 break;
         }               // Dla pointów
@@ -1808,6 +1814,7 @@ _viewBeforeProble=0;
                 // Punkt końcowy segmentu
                 if (segLen >= 1)
                         drawLine(pDC, pen, pTab, segLen);  
+                pen.Dispose();
 
             }       // ciągła linia
             break;
@@ -1839,6 +1846,8 @@ _viewBeforeProble=0;
                             pDC.DrawRectangle(mpen, xx, yy, ww, hh);
                     }                                                
                 }           // petla po punktach danych            
+                mpen.Dispose();
+                sBrush.Dispose();
            }
            break;
         }               // Dla pointów
@@ -1942,7 +1951,8 @@ _viewBeforeProble=0;
 
     private void OnResize(object sender, System.EventArgs e)
     {
-        // BufferGraphics from the old bitmap is replaced but not disposed here.
+        // BufferGraphics from the old bitmap is disposed with it before both are replaced.
+        if (BufferGraphics!=null) BufferGraphics.Dispose();
         if (BackBuffer!=null) BackBuffer.Dispose();
         int w,h;
        

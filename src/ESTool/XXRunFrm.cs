@@ -223,6 +223,9 @@ namespace ESTool
                     d.Dispose();
                 }
             }
+            jpgFlashNowy.Dispose();
+            jpgFlashStary.Dispose();
+            jpgRamNowy.Dispose();
         }
        
 

@@ -237,6 +237,40 @@ namespace ESTool.Tests
 			Assert.InRange((DateTime.Now - now).TotalSeconds, -1, 3);
 		}
 
+		/// <summary>With UTC checked in UTC+2, 00:30 entered on a day reads back as 00:30 on that day.</summary>
+		[Fact]
+		public void ClockSetInUtcJustAfterMidnightKeepsItsDay()
+		{
+			Form1 f = NewForm();
+			DateTime read = DateTime.MinValue;
+			string tz = Environment.GetEnvironmentVariable("TZ");
+			Connect(f, 6);
+			Environment.SetEnvironmentVariable("TZ", "Europe/Warsaw");
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				WhenShown<DateTimeDlg>(d =>
+				{
+					((CheckBox)Find(d, "cbUTC")).Checked = true;
+					((RadioButton)Find(d, "rbEnterTime")).Checked = true;
+					((DateTimePicker)Find(d, "setDate")).Value = new DateTime(2031, 5, 17, 12, 0, 0);
+					((DateTimePicker)Find(d, "setTime")).Value = new DateTime(2031, 5, 17, 0, 30, 0);
+					Click(d, "SetButton");
+					Click(d, "GetButton");
+					read = ((DateTimePicker)Find(d, "plcDate")).Value;
+					((CheckBox)Find(d, "cbUTC")).Checked = false;
+					d.Close();
+				});
+				Button(f, "menuCzasSterownika");
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", tz);
+				TimeZoneInfo.ClearCachedData();
+			}
+			Assert.InRange(read, new DateTime(2031, 5, 17, 0, 30, 0), new DateTime(2031, 5, 17, 0, 30, 3));
+		}
+
 		[Fact]
 		public void BadClockDigitsMakeNoDate()
 		{

@@ -262,6 +262,48 @@ namespace ESTool.Tests
 		}
 
 		/// <summary>
+		/// Each plot refreshes on its own timer: a disposed plot is no longer ticked, and a live
+		/// plot stopping leaves another live one refreshing.
+		/// </summary>
+		[Fact]
+		public void StoppingOrDisposingAPlotLeavesTheOthersRefreshing()
+		{
+			RgsAnDesc[] none = new RgsAnDesc[0];
+			using (MPlot a = new MPlot(false, Path.Combine(dir, "a.rgs"), mres))
+			using (MPlot b = new MPlot(false, Path.Combine(dir, "b.rgs"), mres))
+			{
+				MPlot c = new MPlot(false, Path.Combine(dir, "c.rgs"), mres);
+				c.Dispose();
+				b.start(none, 0, new RgsDwDesc[0], 0);
+				CommunicationTests.WaitFor(() => Get<uint>(b, "m_nRedrawNo") > 0);
+				Assert.Equal(0u, Get<uint>(c, "m_nRedrawNo"));
+
+				a.start(none, 0, new RgsDwDesc[0], 0);
+				a.stop();
+				uint n = Get<uint>(b, "m_nRedrawNo");
+				CommunicationTests.WaitFor(() => Get<uint>(b, "m_nRedrawNo") > n);
+				b.stop();
+			}
+		}
+
+		/// <summary>
+		/// A visible range export after a whole one on the same object keeps to its range, and
+		/// ReadSrc leaves the file closed.
+		/// </summary>
+		[Fact]
+		public void RangedExportAfterAWholeOneKeepsItsRangeAndReadSrcClosesTheFile()
+		{
+			string file = Rgs("a.rgs", false, 5), txt = Path.Combine(dir, "a.txt");
+			RecToTxt rec = new RecToTxt(file, txt, mres);
+			Assert.True(rec.ExportAction());
+			Assert.True(rec.ExportAction(T0 + 1, 500, T0 + 2, 500));
+			Assert.Equal(new[] { At(1), At(2) }, File.ReadAllLines(txt).Skip(6).Select(l => l.Split('\t')[0]));
+
+			Assert.True((bool)Call(rec, "ReadSrc", file));
+			File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+		}
+
+		/// <summary>
 		/// Sorting the recording list by a column: ascending, descending, then back to the order of
 		/// adding, with the sort arrow in the header.
 		/// </summary>
