@@ -617,182 +617,178 @@ namespace ESTool
                 return false;
             }
             br = new BinaryReader(fs, Encoding.GetEncoding(0x4e2));
-            try
+            if (br != null)
             {
-                if (br != null)
+                tmpName2 = "RSDBG";
+                tmpName = "EST01";
+                mark = new string(br.ReadChars(6));
+                this.head.mark = this.TrimEndZeroes(mark);
+                if (string.Compare(this.head.mark, tmpName2) == 0)
                 {
-                    tmpName2 = "RSDBG";
-                    tmpName = "EST01";
-                    mark = new string(br.ReadChars(6));
-                    this.head.mark = this.TrimEndZeroes(mark);
-                    if (string.Compare(this.head.mark, tmpName2) == 0)
+                    i = 0;
+                }
+                if (string.Compare(this.head.mark, tmpName) == 0)
+                {
+                    i = 1;
+                }
+                // ver drops to 0 only when a known mark was found. Only then are the descriptors
+                // and the packet count read.
+                if (i != -1)
+                {
+                    ver = 0;
+                    if (i == 1)
                     {
-                        i = 0;
+                        this.head.name = br.ReadString();
                     }
-                    if (string.Compare(this.head.mark, tmpName) == 0)
+                    else
                     {
-                        i = 1;
+                        name3 = new string(br.ReadChars(0x15));
+                        this.head.name = this.TrimEndZeroes(name3);
                     }
-                    // ver drops to 0 only when a known mark was found. Only then are the descriptors
-                    // and the packet count read.
-                    if (i != -1)
+                    this.head.anCnt = br.ReadUInt32();
+                    this.head.dwCnt = br.ReadUInt32();
+                    this.head.bTime = br.ReadInt32();
+                    this.head.bMsec = br.ReadUInt16();
+                    this.head.eTime = br.ReadInt32();
+                    this.head.eMsec = br.ReadUInt16();
+                }
+            }
+            if (ver == 0)
+            {
+                if (!this.ChannelCountsFit(this.head.anCnt, this.head.dwCnt, br.BaseStream))
+                {
+                    br.Close();
+                    return false;
+                }
+                this.analogi = new RgsAnDesc[this.head.anCnt];
+                this.dwustany = new RgsDwDesc[this.head.dwCnt];
+                if (((this.analogi.Length != 0) || (this.head.anCnt == 0)) && ((this.dwustany.Length != 0) || (this.head.dwCnt == 0)))
+                {
+                    for (z = 0; z < this.head.anCnt; z += 1)
                     {
-                        ver = 0;
+                        this.analogi[(int) z] = new RgsAnDesc();
                         if (i == 1)
                         {
-                            this.head.name = br.ReadString();
+                            this.analogi[(int) z].name = br.ReadString();
                         }
                         else
                         {
-                            name3 = new string(br.ReadChars(0x15));
-                            this.head.name = this.TrimEndZeroes(name3);
+                            name4 = new string(br.ReadChars(100));
+                            this.analogi[(int) z].name = this.TrimEndZeroes(name4);
                         }
-                        this.head.anCnt = br.ReadUInt32();
-                        this.head.dwCnt = br.ReadUInt32();
-                        this.head.bTime = br.ReadInt32();
-                        this.head.bMsec = br.ReadUInt16();
-                        this.head.eTime = br.ReadInt32();
-                        this.head.eMsec = br.ReadUInt16();
-                    }
-                }
-                if (ver == 0)
-                {
-                    if (!this.ChannelCountsFit(this.head.anCnt, this.head.dwCnt, br.BaseStream))
-                    {
-                        return false;
-                    }
-                    this.analogi = new RgsAnDesc[this.head.anCnt];
-                    this.dwustany = new RgsDwDesc[this.head.dwCnt];
-                    if (((this.analogi.Length != 0) || (this.head.anCnt == 0)) && ((this.dwustany.Length != 0) || (this.head.dwCnt == 0)))
-                    {
-                        for (z = 0; z < this.head.anCnt; z += 1)
+                        this.analogi[(int) z].saNr = br.ReadByte();
+                        this.analogi[(int) z].ognNr = br.ReadByte();
+                        if (i == 1)
                         {
-                            this.analogi[(int) z] = new RgsAnDesc();
-                            if (i == 1)
-                            {
-                                this.analogi[(int) z].name = br.ReadString();
-                            }
-                            else
-                            {
-                                name4 = new string(br.ReadChars(100));
-                                this.analogi[(int) z].name = this.TrimEndZeroes(name4);
-                            }
-                            this.analogi[(int) z].saNr = br.ReadByte();
-                            this.analogi[(int) z].ognNr = br.ReadByte();
-                            if (i == 1)
-                            {
-                                this.analogi[(int) z].adr = br.ReadString();
-                            }
-                            else
-                            {
-                                adr4 = new string(br.ReadChars(11));
-                                this.analogi[(int) z].adr = this.TrimEndZeroes(adr4);
-                            }
-                            this.analogi[(int) z].mul = br.ReadDouble();
-                            this.analogi[(int) z].shift = br.ReadDouble();
-                            if (i == 1)
-                            {
-                                this.analogi[(int) z].phUnit = br.ReadString();
-                            }
-                            else
-                            {
-                                unit3 = new string(br.ReadChars(10));
-                                this.analogi[(int) z].phUnit = this.TrimEndZeroes(unit3);
-                            }
+                            this.analogi[(int) z].adr = br.ReadString();
                         }
-                        for (j = 0; j < this.head.dwCnt; j += 1)
+                        else
                         {
-                            this.dwustany[(int) j] = new RgsDwDesc();
-                            if (i == 1)
-                            {
-                                this.dwustany[(int) j].name = br.ReadString();
-                            }
-                            else
-                            {
-                                name3 = new string(br.ReadChars(100));
-                                this.dwustany[(int) j].name = this.TrimEndZeroes(name3);
-                            }
-                            this.dwustany[(int) j].saNr = br.ReadByte();
-                            this.dwustany[(int) j].ognNr = br.ReadByte();
-                            if (i == 1)
-                            {
-                                this.dwustany[(int) j].adr = br.ReadString();
-                            }
-                            else
-                            {
-                                adr5 = new string(br.ReadChars(11));
-                                this.dwustany[(int) j].adr = this.TrimEndZeroes(adr5);
-                            }
+                            adr4 = new string(br.ReadChars(11));
+                            this.analogi[(int) z].adr = this.TrimEndZeroes(adr4);
+                        }
+                        this.analogi[(int) z].mul = br.ReadDouble();
+                        this.analogi[(int) z].shift = br.ReadDouble();
+                        if (i == 1)
+                        {
+                            this.analogi[(int) z].phUnit = br.ReadString();
+                        }
+                        else
+                        {
+                            unit3 = new string(br.ReadChars(10));
+                            this.analogi[(int) z].phUnit = this.TrimEndZeroes(unit3);
                         }
                     }
-                    long num = br.BaseStream.Length;
-                    long num2 = br.BaseStream.Position;
-                    cnt = this.getPacketCount((int) this.head.anCnt, (int) this.head.dwCnt, num2, num);
-                }
-                // The count is narrowed to int here to size the images array.
-                int num4 = (int) cnt;
-                this.images = new SingleImg[num4];
-                for (num7 = 0; num7 < this.images.Length; num7 += 1)
-                {
-                    this.images[num7] = new SingleImg();
-                }
-                for (noImg = 0; noImg < num4; noImg += 1)
-                {
-                    this.images[noImg].sec = 0L;
-                    this.images[noImg].msec = 0;
-                    this.images[noImg].analogs = new floatV[this.head.anCnt];
-                    if ((this.images[noImg].analogs.Length == 0) && (this.head.anCnt > 0))
+                    for (j = 0; j < this.head.dwCnt; j += 1)
                     {
-                        return false;
+                        this.dwustany[(int) j] = new RgsDwDesc();
+                        if (i == 1)
+                        {
+                            this.dwustany[(int) j].name = br.ReadString();
+                        }
+                        else
+                        {
+                            name3 = new string(br.ReadChars(100));
+                            this.dwustany[(int) j].name = this.TrimEndZeroes(name3);
+                        }
+                        this.dwustany[(int) j].saNr = br.ReadByte();
+                        this.dwustany[(int) j].ognNr = br.ReadByte();
+                        if (i == 1)
+                        {
+                            this.dwustany[(int) j].adr = br.ReadString();
+                        }
+                        else
+                        {
+                            adr5 = new string(br.ReadChars(11));
+                            this.dwustany[(int) j].adr = this.TrimEndZeroes(adr5);
+                        }
                     }
+                }
+                long num = br.BaseStream.Length;
+                long num2 = br.BaseStream.Position;
+                cnt = this.getPacketCount((int) this.head.anCnt, (int) this.head.dwCnt, num2, num);
+            }
+            // The count is narrowed to int here to size the images array.
+            int num4 = (int) cnt;
+            this.images = new SingleImg[num4];
+            for (num7 = 0; num7 < this.images.Length; num7 += 1)
+            {
+                this.images[num7] = new SingleImg();
+            }
+            for (noImg = 0; noImg < num4; noImg += 1)
+            {
+                this.images[noImg].sec = 0L;
+                this.images[noImg].msec = 0;
+                this.images[noImg].analogs = new floatV[this.head.anCnt];
+                if ((this.images[noImg].analogs.Length == 0) && (this.head.anCnt > 0))
+                {
+                    br.Close();
+                    return false;
+                }
+                for (j = 0; j < this.head.anCnt; j += 1)
+                {
+                    this.images[noImg].analogs[(int) j] = new floatV();
+                    this.images[noImg].analogs[(int) j].val = 0f;
+                    // Each slot is preset to 0x20 before reading, so slots left unread after a
+                    // short read keep that value.
+                    this.images[noImg].analogs[(int) j].wiar = 0x20;
+                }
+                this.images[noImg].dwustans = new DigitalValue[this.head.dwCnt];
+                if ((this.images[noImg].dwustans.Length == 0) && (this.head.dwCnt > 0))
+                {
+                    br.Close();
+                    return false;
+                }
+                for (k = 0; k < this.head.dwCnt; k += 1)
+                {
+                    this.images[noImg].dwustans[k] = new DigitalValue();
+                    this.images[noImg].dwustans[k].wiar = 0x20;
+                }
+            }
+            for (int noPacket = 0; noPacket < num4; noPacket += 1)
+            {
+                try
+                {
+                    this.images[noPacket].sec = br.ReadInt32();
+                    this.images[noPacket].msec = br.ReadUInt16();
                     for (j = 0; j < this.head.anCnt; j += 1)
                     {
-                        this.images[noImg].analogs[(int) j] = new floatV();
-                        this.images[noImg].analogs[(int) j].val = 0f;
-                        // Each slot is preset to 0x20 before reading, so slots left unread after a
-                        // short read keep that value.
-                        this.images[noImg].analogs[(int) j].wiar = 0x20;
+                        this.images[noPacket].analogs[(int) j].val = br.ReadSingle();
+                        this.images[noPacket].analogs[(int) j].wiar = br.ReadByte();
                     }
-                    this.images[noImg].dwustans = new DigitalValue[this.head.dwCnt];
-                    if ((this.images[noImg].dwustans.Length == 0) && (this.head.dwCnt > 0))
+                    for (num6 = 0; num6 < this.head.dwCnt; num6 += 1)
                     {
-                        return false;
-                    }
-                    for (k = 0; k < this.head.dwCnt; k += 1)
-                    {
-                        this.images[noImg].dwustans[k] = new DigitalValue();
-                        this.images[noImg].dwustans[k].wiar = 0x20;
+                        this.images[noPacket].dwustans[num6].wiar = br.ReadByte();
                     }
                 }
-                for (int noPacket = 0; noPacket < num4; noPacket += 1)
+                catch (IOException)
                 {
-                    try
-                    {
-                        this.images[noPacket].sec = br.ReadInt32();
-                        this.images[noPacket].msec = br.ReadUInt16();
-                        for (j = 0; j < this.head.anCnt; j += 1)
-                        {
-                            this.images[noPacket].analogs[(int) j].val = br.ReadSingle();
-                            this.images[noPacket].analogs[(int) j].wiar = br.ReadByte();
-                        }
-                        for (num6 = 0; num6 < this.head.dwCnt; num6 += 1)
-                        {
-                            this.images[noPacket].dwustans[num6].wiar = br.ReadByte();
-                        }
-                    }
-                    catch (IOException)
-                    {
-                        break;
-                    }
+                    break;
                 }
-                ret = true;
-                return ret;
             }
-            finally
-            {
-                // The reader closes fs with it on every return path.
-                br.Close();
-            }
+            ret = true;
+            br.Close();
+            return ret;
         }
 
         /// <summary>
