@@ -84,6 +84,7 @@ namespace ESTool
                     this.begTmsec = startMSec;
                     this.endTsec = endSec;
                     this.endTmsec = endMSec;
+                    this.bExportAll = false;
                     if (this.PrepareSourceFile())
                     {
                         // The header is read before this point, so its begin and end times can
@@ -656,6 +657,7 @@ namespace ESTool
             {
                 if (!this.ChannelCountsFit(this.head.anCnt, this.head.dwCnt, br.BaseStream))
                 {
+                    br.Close();
                     return false;
                 }
                 this.analogi = new RgsAnDesc[this.head.anCnt];
@@ -740,6 +742,7 @@ namespace ESTool
                 this.images[noImg].analogs = new floatV[this.head.anCnt];
                 if ((this.images[noImg].analogs.Length == 0) && (this.head.anCnt > 0))
                 {
+                    br.Close();
                     return false;
                 }
                 for (j = 0; j < this.head.anCnt; j += 1)
@@ -753,6 +756,7 @@ namespace ESTool
                 this.images[noImg].dwustans = new DigitalValue[this.head.dwCnt];
                 if ((this.images[noImg].dwustans.Length == 0) && (this.head.dwCnt > 0))
                 {
+                    br.Close();
                     return false;
                 }
                 for (k = 0; k < this.head.dwCnt; k += 1)
@@ -783,6 +787,7 @@ namespace ESTool
                 }
             }
             ret = true;
+            br.Close();
             return ret;
         }
 
