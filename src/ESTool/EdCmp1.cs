@@ -317,6 +317,7 @@ namespace ESTool
 				this.picLib.Invalidate();
 			}
 			base.Text = "EdCmp  " + this.my_lib.nameLib;
+			this.Wstaw.Enabled = !string.IsNullOrEmpty(this.my_lib.nameLib);
 		}
 
 		private bool openListBox()
@@ -358,9 +359,9 @@ namespace ESTool
 						break;
 					}
 				}
-				// Restores the previously selected component, so nrCmp must be below the number of
-				// components found.
-				this.listBox1.SelectedIndex = this.my_lib.nrCmp;
+				// Restores the previously selected component, or selects the first when the list is
+				// shorter (another library).
+				this.listBox1.SelectedIndex = (this.my_lib.nrCmp < this.listBox1.Items.Count) ? this.my_lib.nrCmp : 0;
 				this.poz = this.listBox1.SelectedIndex * 48 + 48;
 				return true;
 			}
@@ -444,8 +445,16 @@ namespace ESTool
 			}
 		}
 
+		/// <summary>
+		/// A list cleared for a reload leaves no item selected; nrCmp then keeps the component
+		/// that openListBox selects again.
+		/// </summary>
 		private void listBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if (this.listBox1.SelectedIndex < 0)
+			{
+				return;
+			}
 			this.Type = "";
 			int selectedIndex = this.listBox1.SelectedIndex;
 			this.my_lib.nrCmp = selectedIndex;
@@ -538,18 +547,32 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// Writes back the size read during the last paint, not the typed text.
+		/// The paint shows the size in tens times 10, so a typed width is taken once it is a whole
+		/// number of tens that differs from the record's. A bitmap body keeps the size its bitmap
+		/// is read with.
 		/// </summary>
 		private void textBox2_TextChanged(object sender, EventArgs e)
 		{
-			this.my_lib.pLib[this.poz + 21] = (byte)this.my_lib.szer;
-			this.picLib.Invalidate();
+			int i;
+			if (int.TryParse(this.textBox2.Text, out i) && (i % 10) == 0 && (i / 10) != this.my_lib.pLib[this.poz + 21] && this.my_lib.iBmp == 0)
+			{
+				this.my_lib.pLib[this.poz + 21] = (byte)(i / 10);
+				this.ZapisLib.Enabled = true;
+				this.zmLib = 1;
+				this.picLib.Invalidate();
+			}
 		}
 
 		private void textBox3_TextChanged(object sender, EventArgs e)
 		{
-			this.my_lib.pLib[this.poz + 22] = (byte)this.my_lib.wys;
-			this.picLib.Invalidate();
+			int i;
+			if (int.TryParse(this.textBox3.Text, out i) && (i % 10) == 0 && (i / 10) != this.my_lib.pLib[this.poz + 22] && this.my_lib.iBmp == 0)
+			{
+				this.my_lib.pLib[this.poz + 22] = (byte)(i / 10);
+				this.ZapisLib.Enabled = true;
+				this.zmLib = 1;
+				this.picLib.Invalidate();
+			}
 		}
 
 		private void ZapisLib_Click(object sender, EventArgs e)

@@ -92,17 +92,28 @@ namespace ESTool
 			{
 				string extension = Path.GetExtension(this.nameLib);
 				// Replaces the first character after the dot with "B", so a ".LIB" file is backed
-				// up as ".BIB". An extension shorter than two characters makes Remove throw.
-				extension = extension.Remove(1, 1);
-				extension = extension.Insert(1, "B");
+				// up as ".BIB"; a name without an extension gets the extension "B", as in Sch.
+				if (extension.Length != 0)
+				{
+					extension = extension.Remove(1, 1);
+					extension = extension.Insert(1, "B");
+				}
+				else
+				{
+					extension = extension.Insert(0, "B");
+				}
 				string backupName = Path.ChangeExtension(this.nameLib, extension);
 				// File.Move fails if the target exists, so an older backup is removed first and
-				// only one backup is kept.
-				if (File.Exists(backupName))
+				// only one backup is kept. An extension with B there already names the library
+				// itself: no backup then.
+				if (0 != String.Compare(backupName, this.nameLib, true))
 				{
-					File.Delete(backupName);
+					if (File.Exists(backupName))
+					{
+						File.Delete(backupName);
+					}
+					File.Move(this.nameLib, backupName);
 				}
-				File.Move(this.nameLib, backupName);
 			}
 			FileStream fileStream = new FileStream(this.nameLib, FileMode.Create, FileAccess.ReadWrite);
 			BinaryWriter binaryWriter = new BinaryWriter(fileStream);
@@ -387,8 +398,7 @@ namespace ESTool
 		}
 
 		/// <summary>
-		/// Only the upper bounds are tested, so any point left of or above the body also returns
-		/// true.
+		/// Hit-tests the click against the component body, centred as drawCmpLib draws it.
 		/// </summary>
 		public bool findBmp(int x, int y, int poz)
 		{
@@ -399,7 +409,7 @@ namespace ESTool
 			int num3 = (380 - num2) / 2;
 			int num4 = (480 - num) / 2;
 			bool result;
-			if (x - num4 < num && y - num3 < num2)
+			if (0 <= x - num4 && x - num4 < num && 0 <= y - num3 && y - num3 < num2)
 			{
 				result = true;
 			}

@@ -796,7 +796,7 @@ namespace ESTool {
 			// An existing file is first renamed to a backup whose extension has B as its second
 			// character, for example .sch becomes .Bch; an extension-less name gets the extension
 			// "B". Any earlier backup is deleted first, because File.Move fails when the target
-			// exists.
+			// exists. An extension with B there already names the file itself: no backup then.
 			if (File.Exists(wName))
 			{
 				str = Path.GetExtension(wName);
@@ -810,11 +810,14 @@ namespace ESTool {
 					str = str.Insert(0, "B");
 				}
 				path = Path.ChangeExtension(wName, str);
-				if (File.Exists(path))
+				if (0 != String.Compare(path, wName, true))
 				{
-					File.Delete(path);
+					if (File.Exists(path))
+					{
+						File.Delete(path);
+					}
+					File.Move(wName, path);
 				}
-				File.Move(wName, path);
 			}
 			this.schStream = new FileStream(wName, FileMode.Create, FileAccess.ReadWrite);
 			writer = new BinaryWriter(this.schStream);
@@ -866,11 +869,14 @@ namespace ESTool {
 					path = path.Insert(0, "B");
 				}
 				path2 = Path.ChangeExtension(str3, path);
-				if (File.Exists(path2))
+				if (0 != String.Compare(path2, str3, true))
 				{
-					File.Delete(path2);
+					if (File.Exists(path2))
+					{
+						File.Delete(path2);
+					}
+					File.Move(str3, path2);
 				}
-				File.Move(str3, path2);
 			}
 			this.schStream = new FileStream(str3, FileMode.Create, FileAccess.ReadWrite);
 			writer = new BinaryWriter(this.schStream);
@@ -905,11 +911,14 @@ namespace ESTool {
 					path = path.Insert(0, "B");
 				}
 				str3 = Path.ChangeExtension(wName, path);
-				if (File.Exists(str3))
+				if (0 != String.Compare(str3, wName, true))
 				{
-					File.Delete(str3);
+					if (File.Exists(str3))
+					{
+						File.Delete(str3);
+					}
+					File.Move(wName, str3);
 				}
-				File.Move(wName, str3);
 			}
 			this.sch.lengthS = 0x10;
 			this.sch.pS[0] = 0;
@@ -2076,8 +2085,9 @@ namespace ESTool {
 		}
 		
 		/// <summary>
-		/// Signals the threads to stop before base disposal, and the finally block makes sure base
-		/// disposal still runs if that fails.
+		/// Signals the threads to stop and disposes the components container (the bar manager)
+		/// before base disposal, and the finally block makes sure base disposal still runs if that
+		/// fails.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -2087,6 +2097,10 @@ namespace ESTool {
 				try
 				{
 					this.flt();
+					if (this.components != null)
+					{
+						this.components.Dispose();
+					}
 				}
 				finally
 				{

@@ -121,6 +121,12 @@ namespace ESTool
 
         private void flr()
         {
+            eBmp.Dispose();
+            _imageStream.Dispose();
+            ppen1.Dispose();
+            ppen2.Dispose();
+            font1.Dispose();
+            myMatrix1.Dispose();
         }
         #region FindNet
 
@@ -308,12 +314,12 @@ namespace ESTool
             int iH,
                 iL;
 
-            // Only tag 32 is searched here. Junctions tagged 96 are not matched by this walk.
-            while ((pS[poz] != 32) & (poz < lengthS))
+            // Junctions carry tag 32 or 96.
+            while ((pS[poz] != 32) & (pS[poz] != 96) & (poz < lengthS))
             {
                 poz = poz + 16;
             }
-            while ((pS[poz] == 32) & (poz < lengthS))
+            while (((pS[poz] == 32) | (pS[poz] == 96)) & (poz < lengthS))
             {
                 iL = pS[poz + 1] + pS[poz + 2] * 256;
                 iH = pS[poz + 3] + pS[poz + 4] * 256;
@@ -323,7 +329,7 @@ namespace ESTool
                     return true;
                 }
                 poz = poz + 16;
-                if (pS[poz] != 32)
+                if ((pS[poz] != 32) & (pS[poz] != 96))
                 {
                     return false;
                 }
@@ -562,10 +568,11 @@ namespace ESTool
             }
             while ((pS[poz] == 112) & (poz < lengthS))
             {
-                // Record length here is typ*16 + 80 + (w*h + 1) * bitmap flag, rounded up to 16,
-                // with typ at +49, w and h at +28 and +30, and the flag at +64. For typ 2, w 2, h
-                // 3 and flag 1: 32 + 80 + 7 = 119, which rounds up to 128.
-                dlCmp = pS[poz + 49] * 16 + 80 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
+                // Record length here is typ*16 + 64 + ceil(parts/2)*16 + (w*h + 1) * bitmap flag,
+                // rounded up to 16, as in przesunBlok, with typ at +49, parts at +44, w and h at
+                // +28 and +30, and the flag at +64. For typ 2, parts 3, w 2, h 3 and flag 1: 32 +
+                // 64 + 32 + 7 = 135, which rounds up to 144.
+                dlCmp = pS[poz + 49] * 16 + 64 + ((pS[poz + 44] + 1) / 2) * 16 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
                     * pS[poz + 64];
                 if ((dlCmp % 16) != 0)
                 {
@@ -585,7 +592,7 @@ namespace ESTool
             }
             while ((pS[poz] == 112) & (poz < lengthS))
             {
-                dlCmp = pS[poz + 49] * 16 + 80 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
+                dlCmp = pS[poz + 49] * 16 + 64 + ((pS[poz + 44] + 1) / 2) * 16 + ((pS[poz + 28] + pS[poz + 29] * 256) * (pS[poz + 30] + pS[poz + 31] * 256) + 1)
                     * pS[poz + 64];
                 if ((dlCmp % 16) != 0)
                 {
@@ -1075,8 +1082,9 @@ namespace ESTool
                 l = l + 16;
                 j = j + 16;
             }
-            // Only tag 32 is skipped here before inserting texts.
-            while ((pS[l] == 32) & (l < lengthS))
+            // Moves l past the remaining junctions (tag 32 or 96), so that pasted texts go after
+            // all junctions.
+            while (((pS[l] == 32) | (pS[l] == 96)) & (l < lengthS))
             {
                 l = l + 16;
             }
@@ -1382,10 +1390,10 @@ namespace ESTool
             printLine(pG, 1530, y0, 1530, 1100);
             x0 = (int)(a * 30 + xp0);
             y0 = (int)(a * 1053 + yp0);
-            x1 = (int)(a * 210 + xp0);
-            y1 = (int)(a * 19 + yp0);
+            x1 = (int)(a * 210);
+            y1 = (int)(a * 19);
             // The DrawImage overload takes a width and height, so x1 and y1 are the image size
-            // (180 x 19 units, scaled), not a corner.
+            // (210 x 19 units, scaled), not a corner.
             pG.DrawImage(eBmp, x0, y0, x1, y1);
             printText(pG, "00-000 Sampletown", 30, 1098, 1);
             printText(pG, "ul.Przykladowa 1", 130, 1098, 1);
@@ -1900,7 +1908,7 @@ namespace ESTool
                             case 0:
                                 if (xx == 1)
                                 {
-                                    x0 = (int)(a * (xp + len) + xp0); y0 = (int)(a * (yp) + yp0);
+                                    x0 = (int)(a * (xp - len) + xp0); y0 = (int)(a * (yp) + yp0);
                                     pG.DrawEllipse(ppen1, x0 - 2, y0, 4, 4);
                                     printLine(pG, xp - len, yp + 4, xp - len, yp + dl);
                                 }
@@ -1917,7 +1925,7 @@ namespace ESTool
                             case 2:
                                 if (xx == 1)
                                 {
-                                    x0 = (int)(a * (xp + len) + xp0); y0 = (int)(a * (yp - xm) + yp0);
+                                    x0 = (int)(a * (xp - len) + xp0); y0 = (int)(a * (yp - xm) + yp0);
                                     pG.DrawEllipse(ppen1, x0 - 2, y0 - 4, 4, 4);
                                     printLine(pG, xp - len, yp - xm - 4, xp - len, yp - xm - dl);
                                 }
@@ -2384,12 +2392,10 @@ namespace ESTool
                         }
                         if (pS[poz + 64] == 0)
                         {
-                            // In this orientation the box sizes are multiplied by 10 once more, so
-                            // the outline is ten times the size used by the other orientations.
-                            printLineCmp(pG, iL, iH, iL + xm * 10, iH);
-                            printLineCmp(pG, iL, iH, iL, iH + ym * 10);
-                            printLineCmp(pG, iL + xm * 10, iH, iL + xm * 10, iH + ym * 10);
-                            printLineCmp(pG, iL, iH + ym * 10, iL + xm * 10, iH + ym * 10);
+                            printLineCmp(pG, iL, iH, iL + xm, iH);
+                            printLineCmp(pG, iL, iH, iL, iH + ym);
+                            printLineCmp(pG, iL + xm, iH, iL + xm, iH + ym);
+                            printLineCmp(pG, iL, iH + ym, iL + xm, iH + ym);
                         }
                         else
                         {

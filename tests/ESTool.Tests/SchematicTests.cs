@@ -398,6 +398,141 @@ namespace ESTool.Tests
 		}
 
 		/// <summary>
+		/// Renumber steps over a component of three parts, whose part table is 32 bytes, to the
+		/// component after it.
+		/// </summary>
+		[Fact]
+		public void RenumberStepsOverAComponentOfThreeParts()
+		{
+			Sch s = NewSch("n.sch");
+			sheet sh = Sheet(s);
+			byte[] a = new byte[96], b = new byte[80];
+			a[0] = b[0] = 0x70;
+			a[12] = 100;
+			b[12] = 200;
+			a[14] = b[14] = 200;
+			a[16] = b[16] = 0x41;
+			a[44] = 3;
+			b[44] = 1;
+			a.CopyTo(sh.pS, 16);
+			b.CopyTo(sh.pS, 16 + 96);
+			sh.lengthS = 16 + 96 + 80;
+			TypeText("K", false);
+			Menu(s, "menuNum");
+			Assert.Equal(new[] { "K1", "K2" }, new[] { System.Text.Encoding.ASCII.GetString(sh.pS, 16 + 2, sh.pS[16 + 1]),
+				System.Text.Encoding.ASCII.GetString(sh.pS, 112 + 2, sh.pS[112 + 1]) });
+		}
+
+		/// <summary>
+		/// A pasted text goes after the junctions a file stores with tag 96, so the component after
+		/// the texts is still drawn.
+		/// </summary>
+		[Fact]
+		public void PastedTextGoesAfterTag96Junctions()
+		{
+			Sch s = NewSch("j.sch");
+			sheet sh = Sheet(s);
+			Menu(s, "menuAddJnc");
+			Click(s, 200, 200);
+			Key(s, Keys.Escape);
+			sh.pS[16] = 0x60;
+			TypeText("T1", false);
+			Menu(s, "menuAddText");
+			Click(s, 400, 100);
+			ChooseCmp("RES");
+			Menu(s, "menuAddCmp");
+			Click(s, 600, 300);
+			Menu(s, "menuSel1");
+			Click(s, 405, 95);
+			Menu(s, "menuSelCopy");
+			Menu(s, "menuSelPaste");
+			Assert.Equal(new byte[] { 0x60, 0x30, 0x30, 0x70 }, new[] { sh.pS[16], sh.pS[32], sh.pS[64], sh.pS[96] });
+			Assert.True(Dark(Paint(s), 620, 300));
+		}
+
+		/// <summary>
+		/// A component without bitmap in orientation 7 is outlined at its own size, and the title
+		/// block's logo keeps its size when the sheet is panned.
+		/// </summary>
+		[Fact]
+		public void OrientationSevenOutlineAndPannedLogoKeepTheirSize()
+		{
+			Sch s = NewSch("o.sch");
+			sheet sh = Sheet(s);
+			ChooseCmp("RES");
+			Menu(s, "menuAddCmp");
+			Click(s, 600, 300);
+			sh.pS[16 + 33] = 7;
+			Bitmap logo = new Bitmap(16, 16);
+			Graphics.FromImage(logo).Clear(Color.Black);
+			typeof(sheet).GetField("eBmp", All).SetValue(sh, logo);
+			Drag(s, 500, 500, 450, 480);
+			Bitmap b = Paint(s);
+			Assert.True(Dark(b, 570, 300) && !Dark(b, 750, 300));
+			Assert.True(Dark(b, 170, 1045));
+		}
+
+		/// <summary>
+		/// The component editor: a library loaded after it opened without one allows Insert, a
+		/// cleared selection (as Windows' Items.Clear gives) is no fault, loading a shorter library
+		/// with a later component selected selects its first, and a typed width is taken.
+		/// </summary>
+		[Fact]
+		public void ComponentEditorLoadsLibrariesAndTakesATypedWidth()
+		{
+			string file = Path.Combine(dir, "e.Lib");
+			File.Copy(libFile, file);
+			byte[] small = new byte[160];
+			small[48] = 1;
+			small[49] = (byte)'W';
+			small[48 + 21] = 4;
+			small[48 + 22] = 2;
+			small[96 + 16] = small[96 + 17] = 255;
+			File.WriteAllBytes(Path.Combine(dir, "w.Lib"), small);
+			using (EdCmp1 f = new EdCmp1(new Library()))
+			{
+				f.Show();
+				AnswerFile(file);
+				((Button)Get(f, "Lib")).PerformClick();
+				Assert.True(((Button)Get(f, "Wstaw")).Enabled);
+				ListBox list = (ListBox)Get(f, "listBox1");
+				list.SelectedItem = "NOT";
+				list.ClearSelected();
+				AnswerFile(Path.Combine(dir, "w.Lib"));
+				((Button)Get(f, "Lib")).PerformClick();
+				Assert.Equal("W", f.getType());
+				AnswerFile(file);
+				((Button)Get(f, "Lib")).PerformClick();
+				((Button)Get(f, "Edycja")).PerformClick();
+				((Control)Get(f, "textBox2")).Text = "80";
+				Library lib = (Library)Get(f, "my_lib");
+				Assert.True(lib.pLib[48 + 21] == 8 && ((Button)Get(f, "ZapisLib")).Enabled);
+			}
+		}
+
+		/// <summary>
+		/// A library or sheet whose extension has B first already (a backup opened again) is
+		/// saved over itself, with no backup.
+		/// </summary>
+		[Fact]
+		public void LibraryAndSheetWithBExtensionAreSaved()
+		{
+			string file = Path.Combine(dir, "e.BIB");
+			File.Copy(libFile, file);
+			Library lib = new Library();
+			lib.openLib(file);
+			lib.pLib[49] = (byte)'X';
+			Assert.True(lib.saveLib());
+			Assert.Equal((byte)'X', File.ReadAllBytes(file)[49]);
+			Sch s = NewSch("s.Bch");
+			Menu(s, "menuAddLine");
+			Click(s, 100, 200);
+			Click(s, 300, 200);
+			Assert.True(s.schSave());
+			Assert.Equal(32, new FileInfo(Path.Combine(dir, "s.Bch")).Length);
+		}
+
+		/// <summary>
 		/// Records stay grouped lines, junctions, texts, components whatever order they are added
 		/// in, and deleting one closes the gap.
 		/// </summary>
