@@ -747,10 +747,15 @@ namespace ESTool {
 		private unsafe void menuSave_Click(object sender, EventArgs e)
 		{
 			CTRL_PROP cp = this.Tag as CTRL_PROP;
+			IntPtr pSZ;
 			this.schSave(this.schName);
 			// As Form1's Save does: our own write is no outside change for ReloadModifiedDocuments.
 			if (cp != null)
-				cp.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)Marshal.StringToHGlobalAnsi(this.schName).ToPointer());
+			{
+				pSZ = Marshal.StringToHGlobalAnsi(this.schName);
+				cp.shFileModifyTime = Module1.GetFileModifyTime((sbyte*)pSZ.ToPointer());
+				Marshal.FreeHGlobal(pSZ);
+			}
 		}
 		
 		private void menuSaveAs_Click(object sender, EventArgs e)

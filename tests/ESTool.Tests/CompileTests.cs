@@ -61,7 +61,7 @@ namespace ESTool.Tests
 			{
 				byte[] c = new byte[80];
 				c[0] = 0x70; c[1] = (byte)cmps[i].Length; c[12] = (byte)(100 + 10 * i); c[14] = 100;
-				c[16] = 0x41; c[17] = (byte)cmps[i + 1].Length; c[32] = 0x42; c[48] = 0x43;
+				c[16] = 0x41; c[17] = (byte)cmps[i + 1].Length; c[32] = 0x42; c[44] = 1; c[48] = 0x43;
 				Encoding.ASCII.GetBytes(cmps[i], 0, cmps[i].Length, c, 2);
 				Encoding.ASCII.GetBytes(cmps[i + 1], 0, cmps[i + 1].Length, c, 18);
 				m.Write(c, 0, 80);
